@@ -3,7 +3,7 @@ using DRADEREX.Eclipse.Toolbox.Commands;
 using DRADEREX.Eclipse.Toolbox.Models;
 using DRADEREX.Eclipse.Toolbox.Services;
 using DRADEREX.Eclipse.Toolbox.Utility;
-using DRADEREX.Eclipse.Toolbox.Utility.Enums;
+using static DRADEREX.Eclipse.Toolbox.Utility.Enums;
 
 namespace DRADEREX.Eclipse.Toolbox;
 

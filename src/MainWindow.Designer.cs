@@ -7,12 +7,12 @@ namespace DRADEREX.Eclipse.Toolbox
         private System.Windows.Forms.GroupBox groupBox1;
         private System.Windows.Forms.PictureBox pictureBox1;
         private System.Windows.Forms.Panel mainPanel;
-        private EclipseClassicComponentWPF eclipseClassicComponent;
+        private EclipseClassicComponent eclipseClassicComponent;
         private System.Windows.Forms.Button btnUpdateAll;
         private System.Windows.Forms.Label lblErrors;
-        private EclipseProComponentWPF eclipseProComponent;
+        private EclipseProComponent eclipseProComponent;
         private System.Windows.Forms.Panel supervisorPanel;
-        private SupervisorComponentWPF supervisorComponent;
+        private SupervisorComponent supervisorComponent;
 
         protected override void Dispose(bool disposing)
         {
@@ -32,9 +32,9 @@ namespace DRADEREX.Eclipse.Toolbox
             supervisorPanel = new System.Windows.Forms.Panel();
             mainPanel = new System.Windows.Forms.Panel();
             lblErrors = new System.Windows.Forms.Label();
-            eclipseClassicComponent = new EclipseClassicComponentWPF();
-            eclipseProComponent = new EclipseProComponentWPF();
-            supervisorComponent = new SupervisorComponentWPF();
+            eclipseClassicComponent = new EclipseClassicComponent();
+            eclipseProComponent = new EclipseProComponent();
+            supervisorComponent = new SupervisorComponent();
             groupBox1.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)pictureBox1).BeginInit();
             supervisorPanel.SuspendLayout();

@@ -47,6 +47,7 @@ namespace DRADEREX.Eclipse.Toolbox
 
             // Initialize state and commands
             _state = new MainWindowState();
+            _state.PropertyChanged += OnStatePropertyChanged;
             // The lambdas read the designer fields each time they run, so the child components
             // must exist first. The constructor's InitializeComponent guarantees this.
             _commands = new MainWindowCommands(
@@ -61,8 +62,6 @@ namespace DRADEREX.Eclipse.Toolbox
                 () => eclipseProComponent.InstallAllowedVersion(),
                 () => supervisorComponent.InstallOrUpdateAsync()
             );
-
-            _state.PropertyChanged += OnStatePropertyChanged;
 
             // Set dependencies in child components
             eclipseClassicComponent.SetDependencies(versionService, service);

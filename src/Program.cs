@@ -21,10 +21,10 @@ internal static class Program
       Logger.Configure(Path.Combine(Environment.ExpandEnvironmentVariables(@"%PROGRAMDATA%"), @"DRADEREX Controls\DRADEREX.Eclipse.Toolbox"));
 
       //// Check for the correct operating system.
-      if (!RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
+      if (!RuntimeInformation.IsOSPlatform(OSPlatform.Windows) && Type.GetType("Mono.Runtime") == null)
       {
         // The logger is not created yet, so this failure is shown but not logged.
-        MessageBox.Show("This application requires Windows OS.", "OS Error", MessageBoxButton.OK, MessageBoxImage.Error);
+        MessageBox.Show("This application requires Windows OS.", "OS Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
         return;
       }
 
@@ -37,8 +37,8 @@ internal static class Program
       // Velopack must run before any other startup work, since its install and update hooks may
       // exit the process before the app window is created.
       VelopackApp.Build()
-        .WithAfterInstallFastCallback((version) => { })
-        .WithFirstRun((version) => { })
+        .OnAfterInstallFastCallback((version) => { })
+        .OnFirstRun((version) => { })
         .Run();
 
 
@@ -68,7 +68,7 @@ internal static class Program
         catch (Exception ex)
         {
           logger.Error(ex, "Failed to restart as administrator");
-          MessageBox.Show("This application requires administrator privileges. Please run as administrator.", "Permission Error", MessageBoxButton.OK, MessageBoxImage.Warning);
+          MessageBox.Show("This application requires administrator privileges. Please run as administrator.", "Permission Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
         return;
       }
@@ -81,7 +81,7 @@ internal static class Program
       // The logger is null if the failure came before it was created, so the message box is the
       // only report then.
       logger?.Error(ex);
-      MessageBox.Show($"Fatal error during startup: {ex.Message}", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+      MessageBox.Show($"Fatal error during startup: {ex.Message}", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
     }
   }
 

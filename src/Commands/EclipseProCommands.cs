@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using DRADEREX.Eclipse.Toolbox.Services;
 using DRADEREX.Eclipse.Toolbox.Models;
 using DRADEREX.Eclipse.Toolbox.Utility;
-using DRADEREX.Eclipse.Toolbox.Utility.Enums;
+using static DRADEREX.Eclipse.Toolbox.Utility.Enums;
 
 namespace DRADEREX.Eclipse.Toolbox.Commands
 {

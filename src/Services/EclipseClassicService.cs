@@ -101,8 +101,8 @@ public class EclipseClassicService
         response.EnsureSuccessStatusCode();
         Logger.Info("Reading in response stream");
         Logger.Debug($"Content Length: {response.Content.Headers.ContentLength}");
-        await using var stream = await response.Content.ReadAsStreamAsync();
-        await using var fileStream = new FileStream(_zipFilePath, FileMode.Create);
+        using var stream = await response.Content.ReadAsStreamAsync();
+        using var fileStream = new FileStream(_zipFilePath, FileMode.Create);
         var buffer = new byte[8192];
         var totalBytesRead = 0L;
         var totalBytes = response.Content.Headers.ContentLength ?? 0;

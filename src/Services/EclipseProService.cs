@@ -1,5 +1,5 @@
 using DRADEREX.Eclipse.Toolbox.Utility;
-using DRADEREX.Eclipse.Toolbox.Utility.Enums;
+using static DRADEREX.Eclipse.Toolbox.Utility.Enums;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -157,6 +157,7 @@ public class EclipseProService
         // ScriptErrorCallback, so a script that ends without either leaves every later install
         // request rejected.
         IsMidInstall = true;
+        SupervisorLock.CreateLock();
 
         string scriptLocation = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "resources", "eclipse-pro-install.ps1");
 
@@ -190,6 +191,7 @@ public class EclipseProService
         }
 
         IsMidInstall = true;
+        SupervisorLock.CreateLock();
 
         string scriptLocation = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "resources", "eclipse-pro-agent-install.ps1");
 
@@ -597,7 +599,7 @@ public class EclipseProService
         // The configuration is read from the server's data folder, not from the package install
         // folder. A missing file throws from File.OpenRead rather than returning null.
         string serverConfigPath = Path.Combine(ServerLogLocation, "ServerConfig.json");
-        await using var stream = File.OpenRead(serverConfigPath);
+        using var stream = File.OpenRead(serverConfigPath);
         ServerConfig serverConfig = await JsonSerializer.DeserializeAsync<ServerConfig>(stream);
         return serverConfig;
     }

@@ -6,10 +6,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Text;
 using Velopack;
-using DRADEREX.Eclipse.Toolbox.ViewModel;
 using System.ServiceProcess;
 using DRADEREX.Eclipse.Toolbox.Utility;
-using DRADEREX.Eclipse.Toolbox.Utility.Enums;
+using static DRADEREX.Eclipse.Toolbox.Utility.Enums;
 using System.Net.Http;
 using System.Net.Http.Json;
 using Raven.Client.Documents;
@@ -414,6 +413,7 @@ public class RavenDbService
 
         // We aren't actually anywhere near completion, but we're saying to ignore heartbeats.
         _isMidInstall = true;
+        SupervisorLock.CreateLock();
         _messagesReceived = 0;
 
         // Run the install/upgrade script
@@ -429,6 +429,8 @@ public class RavenDbService
             var configureScript = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "resources", "configure-ravendb.ps1");
             await FileSystem.RunAndMonitorPowershell(configureScript, ScriptInformationCallback, ScriptErrorCallback, null, null);
         }
+
+        ScriptOnCompleteCallback();
 
         // Modify the runtime configuration to disable GC Server mode
         await ModifyRuntimeConfigurationAsync();
@@ -493,9 +495,9 @@ public class RavenDbService
     /// <summary>
     /// The server is expected on the system drive root, usually C:\RavenDB\Server.
     /// </summary>
-    public static string InstallLocation => Path.Combine(Path.GetPathRoot(Environment.SystemDirectory) ?? "C:\\", @"RavenDB\Server\Raven.Server.Exe");
+    public static string InstallLocation => Path.Combine(Path.GetPathRoot(string.IsNullOrEmpty(Environment.SystemDirectory) ? null : Environment.SystemDirectory) ?? "C:\\", @"RavenDB\Server\Raven.Server.Exe");
 
-    public static string LogLocation => Path.Combine(Path.GetPathRoot(Environment.SystemDirectory) ?? "C:\\", @"RavenDB\Server\Logs\");
+    public static string LogLocation => Path.Combine(Path.GetPathRoot(string.IsNullOrEmpty(Environment.SystemDirectory) ? null : Environment.SystemDirectory) ?? "C:\\", @"RavenDB\Server\Logs\");
 
     public Version InstalledVersion
     {

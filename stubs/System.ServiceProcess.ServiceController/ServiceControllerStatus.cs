@@ -1,0 +1,13 @@
+// Stand-in for System.ServiceProcess.ServiceControllerStatus (Windows service manager), for the Linux/Mono build.
+namespace System.ServiceProcess;
+
+public enum ServiceControllerStatus
+{
+    Stopped = 1,
+    StartPending = 2,
+    StopPending = 3,
+    Running = 4,
+    ContinuePending = 5,
+    PausePending = 6,
+    Paused = 7,
+}

@@ -1,0 +1,120 @@
+using System.Collections.Concurrent;
+using System.Reflection;
+
+namespace DRADEREX.Eclipse.Toolbox.Tests.Support;
+
+/// <summary>
+/// The Toolbox running on its own UI thread, started as Program.Main starts it (or through
+/// Program.Main itself), and reached through its window's controls.
+/// </summary>
+public sealed class RunningToolbox : IDisposable
+{
+    // Mono's WindowsFormsSynchronizationContext posts to one control made on the first thread that
+    // used it, so every Toolbox of the test run runs on this one UI thread, one after another.
+    private static readonly BlockingCollection<Action> Starts = [];
+    private static readonly Thread UiThread = StartUiThread();
+    private readonly ManualResetEventSlim _closed = new();
+
+    private static Thread StartUiThread()
+    {
+        var thread = new Thread(() =>
+        {
+            foreach (var start in Starts.GetConsumingEnumerable())
+            {
+                start();
+            }
+        }) { IsBackground = true };
+        thread.SetApartmentState(ApartmentState.STA);
+        thread.Start();
+        return thread;
+    }
+
+    public RunningToolbox(Action? start = null)
+    {
+        _ = UiThread;
+        Starts.Add(() =>
+        {
+            try
+            {
+                (start ?? (() => new App().Run()))();
+            }
+            finally
+            {
+                _closed.Set();
+            }
+        });
+        Window = StandIns.WaitFor(() => Application.OpenForms.OfType<MainWindow>().FirstOrDefault(w => w.IsHandleCreated && w.Visible), "the main window");
+        // The Pro panel is set up once the window is shown; its "checking" label goes then. The
+        // RavenDB monitor's first checks, which run Chocolatey twice, are let finish too.
+        WaitFor(() => !Control<Label>("eclipseProComponent", "lblCheckingStatus").Visible, "the Pro panel to be set up");
+        WaitFor(() => Control<Label>("eclipseProComponent", "lblRavenVersion").Text != string.Empty, "the RavenDB check");
+        Thread.Sleep(1000);
+    }
+
+    public MainWindow Window { get; }
+
+    public T OnUi<T>(Func<T> read) => (T)Window.Invoke(read);
+
+    public void OnUi(Action act) => Window.Invoke(act);
+
+    /// <summary>
+    /// A field of the window, or of one of its components when a component name is given.
+    /// </summary>
+    public T Control<T>(string component, string? name = null)
+    {
+        var owner = Field<object>(Window, component);
+        return name == null ? (T)owner : Field<T>(owner, name);
+    }
+
+    public static T Field<T>(object owner, string name)
+    {
+        return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(owner)!;
+    }
+
+    /// <summary>
+    /// Runs an action of the Toolbox on its UI thread, as a click would, and waits for it to end.
+    /// </summary>
+    public void Run(Func<Task> action, int seconds = 180)
+    {
+        var task = OnUi(action);
+        StandIns.WaitFor(() => task.IsCompleted, "the action to end", seconds);
+        task.GetAwaiter().GetResult();
+    }
+
+    public string Text(string component, string? label) => OnUi(() => Control<Control>(component, label).Text);
+
+    public bool Visible(string component, string? control) => OnUi(() => Control<Control>(component, control).Visible);
+
+    /// <summary>
+    /// Clicks a button or menu item on the UI thread and returns without waiting for what it starts.
+    /// </summary>
+    public void Click(string component, string? name)
+    {
+        Window.BeginInvoke(() =>
+        {
+            var item = Control<object>(component, name!);
+            if (item is ToolStripItem menuItem) menuItem.PerformClick(); else ((Button)item).PerformClick();
+        });
+    }
+
+    public void WaitFor(Func<bool> probe, string what, int seconds = 90) => StandIns.WaitFor(() => OnUi(probe), what, seconds);
+
+    public void WaitForText(string component, string label, string text, int seconds = 90)
+    {
+        WaitFor(() => Control<Control>(component, label).Text == text, $"{component}.{label} to show \"{text}\" (shows \"{Text(component, label)}\")", seconds);
+    }
+
+    /// <summary>
+    /// The open form of a type, once it is shown (a dialog the Toolbox opened).
+    /// </summary>
+    public static T Dialog<T>() where T : Form
+    {
+        return StandIns.WaitFor(() => Application.OpenForms.OfType<T>().FirstOrDefault(form => form.Visible), typeof(T).Name);
+    }
+
+    public void Dispose()
+    {
+        Window.BeginInvoke(Window.Close);
+        _closed.Wait(TimeSpan.FromSeconds(30));
+    }
+}
