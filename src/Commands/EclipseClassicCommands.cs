@@ -73,7 +73,8 @@ public class EclipseClassicCommands : IEclipseClassicCommands
     {
         try
         {
-            FileSystem.OpenFolder(_service.InstallLocation);
+            // Explorer is handed the folder without its trailing separator.
+            FileSystem.OpenFolder(_service.InstallLocation.TrimEnd('\\'));
         }
         catch (Exception ex)
         {

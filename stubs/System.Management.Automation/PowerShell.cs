@@ -81,17 +81,12 @@ public sealed class PowerShell : IDisposable
         return
             "New-PSDrive -Name C -PSProvider FileSystem -Root (Get-Location).Path | Out-Null\n" +
             "function Out-StandInRecord([string]$kind, [string]$text) { '" + tag + "' + $kind + $text.Replace('\\', '\\\\').Replace(\"`r\", '\\r').Replace(\"`n\", '\\n') }\n" +
-            "try {\n" +
-            "    " + call + " 6>&1 2>&1 | ForEach-Object {\n" +
-            "        if ($_ -is [System.Management.Automation.InformationRecord]) {\n" +
-            "            Out-StandInRecord 'I' $(if ($null -ne $_.MessageData) { $_.MessageData.ToString() })\n" +
-            "        } elseif ($_ -is [System.Management.Automation.ErrorRecord]) {\n" +
-            "            Out-StandInRecord 'E' $_.Exception.Message\n" +
-            "        }\n" +
+            call + " 6>&1 2>&1 | ForEach-Object {\n" +
+            "    if ($_ -is [System.Management.Automation.InformationRecord]) {\n" +
+            "        Out-StandInRecord 'I' $(if ($null -ne $_.MessageData) { $_.MessageData.ToString() })\n" +
+            "    } elseif ($_ -is [System.Management.Automation.ErrorRecord]) {\n" +
+            "        Out-StandInRecord 'E' $_.Exception.Message\n" +
             "    }\n" +
-            "} catch {\n" +
-            "    Out-StandInRecord 'T' $_.Exception.Message\n" +
-            "    exit 1\n" +
             "}\n" +
             "exit 0\n";
     }
@@ -130,14 +125,12 @@ public sealed class PowerShell : IDisposable
                     case 'E':
                         Streams.Error.Add(new ErrorRecord(new RuntimeException(text)));
                         break;
-                    case 'T':
-                        stopMessage = text;
-                        break;
                 }
             }
 
             process.WaitForExit();
-            if (stopMessage == null && process.ExitCode != 0)
+            // A script stopped by a terminating error ends pwsh with a non-zero code.
+            if (process.ExitCode != 0)
             {
                 stopMessage = $"pwsh exited with code {process.ExitCode}: {stderr.Result.Trim()}";
             }

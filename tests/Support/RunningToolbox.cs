@@ -105,6 +105,27 @@ public sealed class RunningToolbox : IDisposable
     }
 
     /// <summary>
+    /// Clicks a link label on the UI thread.
+    /// </summary>
+    public void ClickLink(string component, string name)
+    {
+        Window.BeginInvoke(() =>
+        {
+            var link = Control<LinkLabel>(component, name);
+            typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(link, [new LinkLabelLinkClickedEventArgs(link.Links[0])]);
+        });
+    }
+
+    /// <summary>
+    /// Answers the message box the Toolbox shows with the button of that name (Yes, No).
+    /// </summary>
+    public static void Answer(DialogResult result)
+    {
+        var box = StandIns.WaitFor(() => Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.Visible && form.GetType().Name.Contains("MessageBox")), "the message box");
+        box.Invoke(() => box.Controls.OfType<Button>().First(button => button.Text == result.ToString()).PerformClick());
+    }
+
+    /// <summary>
     /// The open form of a type, once it is shown (a dialog the Toolbox opened).
     /// </summary>
     public static T Dialog<T>() where T : Form

@@ -1,0 +1,143 @@
+using System.ServiceProcess;
+using DRADEREX.Eclipse.Toolbox.Commands;
+using DRADEREX.Eclipse.Toolbox.Models;
+using DRADEREX.Eclipse.Toolbox.Services;
+using DRADEREX.Eclipse.Toolbox.Tests.Support;
+
+namespace DRADEREX.Eclipse.Toolbox.Tests.Jobs;
+
+/// <summary>
+/// Jobs 6 to 11 and 13: the Pro panel's install, agent update, services, menu and diagnostics, and
+/// the Chocolatey branch query.
+/// </summary>
+public class ProJobTests : IDisposable
+{
+    private const string LockFile = @"C:\ProgramData\DRADEREX Controls\supervisor-upgrade.lock";
+    private readonly StandInMachine _machine = new();
+
+    private static IEclipseProCommands Commands(RunningToolbox toolbox) => toolbox.Control<IEclipseProCommands>("eclipseProComponent", "_commands");
+
+    private static IEclipseProState State(RunningToolbox toolbox) => toolbox.Control<IEclipseProState>("eclipseProComponent", "_state");
+
+    private static ServiceControllerStatus ServiceStatus(string name)
+    {
+        using var service = new ServiceController(name);
+        return service.Status;
+    }
+
+    [Fact]
+    public void InstallButton_EndsInThePortalsRefusal_OrWithoutContDatInItsMessage()
+    {
+        _machine.Choco("uninstall draderex-eclipse-agent -y");
+        _machine.Choco("uninstall draderex-eclipse-server -y");
+        using var toolbox = new RunningToolbox();
+        Assert.True(toolbox.Visible("eclipseProComponent", "btnInstall"));
+
+        toolbox.Click("eclipseProComponent", "btnInstall");
+        toolbox.WaitForText("lblErrors", null, "Install cannot proceed. Classic serial number is not recognized.");
+        File.Delete(@"C:\eclipse\/cont.dat");
+        toolbox.Click("eclipseProComponent", "btnInstall");
+        toolbox.WaitForText("lblErrors", null, "Unable to get Classic serial number (from cont.dat).");
+    }
+
+    [Fact]
+    public void InstallAllowedVersion_UpgradesRavenDbAndPro_CreatesTheDatabase_UnderTheLock()
+    {
+        using var toolbox = new RunningToolbox();
+        var component = toolbox.Control<EclipseProComponent>("eclipseProComponent");
+        var lockSeen = false;
+
+        var install = toolbox.OnUi(component.InstallAllowedVersion);
+        StandIns.WaitFor(() => (lockSeen |= File.Exists(LockFile)) && install.IsCompleted, "the install to end", 240);
+
+        Assert.True(lockSeen);
+        Assert.False(File.Exists(LockFile));
+        toolbox.WaitForText("eclipseProComponent", "lblCurrentVersion", "4.2.0");
+        toolbox.WaitForText("eclipseProComponent", "lblProAgentVersion", "4.2.0");
+        toolbox.WaitForText("eclipseProComponent", "lblRavenVersion", "6.0.105");
+        toolbox.WaitForText("eclipseProComponent", "lblEclipseProServerRunning", "Running");
+        Assert.Contains("Installation script complete.", State(toolbox).InstallOutput);
+        using (var client = new HttpClient())
+        {
+            Assert.True(client.GetAsync("http://localhost:58085/admin/databases?name=Eclipse").Result.IsSuccessStatusCode);
+        }
+        Assert.Equal(ServiceControllerStatus.Running, ServiceStatus("RavenDB"));
+    }
+
+    [Fact]
+    public void UpdateProAgent_UpgradesTheAgentAlone()
+    {
+        using var toolbox = new RunningToolbox();
+
+        toolbox.Run(() => Commands(toolbox).UpdateProAgentAsync());
+
+        toolbox.WaitForText("eclipseProComponent", "lblProAgentVersion", "4.2.0");
+        Assert.Equal("4.1.0", toolbox.Text("eclipseProComponent", "lblCurrentVersion"));
+        toolbox.WaitForText("eclipseProComponent", "lblEclipseProAgentRunning", "Running");
+    }
+
+    [Fact]
+    public void ContextMenu_StopsAndStartsTheServerService()
+    {
+        using var toolbox = new RunningToolbox();
+        void ServiceMenu()
+        {
+            toolbox.OnUi(() => toolbox.Control<Button>("eclipseProComponent", "btnServerContext").PerformClick());
+            toolbox.OnUi(() => toolbox.Control<ContextMenuStrip>("eclipseProComponent", "mnuMoreMain").Close());
+            toolbox.Click("eclipseProComponent", "stopStartServiceToolStripMenuItem");
+        }
+
+        ServiceMenu();
+        toolbox.WaitForText("eclipseProComponent", "lblEclipseProServerRunning", "Not Running");
+        Assert.Equal(ServiceControllerStatus.Stopped, ServiceStatus(EclipseProService.ProServerServiceName));
+        ServiceMenu();
+        toolbox.WaitForText("eclipseProComponent", "lblEclipseProServerRunning", "Running");
+        Assert.Equal(ServiceControllerStatus.Running, ServiceStatus(EclipseProService.ProServerServiceName));
+    }
+
+    [Fact]
+    public void Menu_OpensTheInstallFolder_AndTheLinkShowsTheServersNotes()
+    {
+        using var toolbox = new RunningToolbox();
+
+        toolbox.OnUi(() => toolbox.Control<Button>("eclipseProComponent", "btnAgentContext").PerformClick());
+        toolbox.Click("eclipseProComponent", "openInstallFolderToolStripMenuItem");
+        StandIns.WaitFor(() => File.Exists("explorer.log"), "explorer.exe to be asked for the folder");
+        toolbox.ClickLink("eclipseProComponent", "lnkReleaseNotes");
+        var notes = RunningToolbox.Dialog<ReleaseNotesForm>();
+
+        Assert.Equal("Eclipse Pro Server 4.2.0.0 Release Notes", notes.Text);
+        notes.Invoke(notes.Close);
+    }
+
+    [Fact]
+    public void Diagnostics_StreamTheScriptsOutput_ToTheEnd()
+    {
+        File.WriteAllText(@"C:\/databases.txt", "Eclipse\n");
+        using var toolbox = new RunningToolbox();
+        var state = State(toolbox);
+
+        toolbox.Run(() => Commands(toolbox).RunDiagnosticsAsync());
+        Assert.Contains("Agent Version: 4.1.0.0", state.InstallOutput);
+        toolbox.Run(() => Commands(toolbox).RunRavenDiagnosticsAsync());
+        Assert.Contains("Database Name: Eclipse", state.InstallOutput);
+        toolbox.Run(() => Commands(toolbox).RunProAgentDiagnosticsAsync());
+
+        Assert.Contains("Diagnostics complete.", state.InstallOutput);
+        Assert.Contains("Diagnostics finished.", state.InstallOutput);
+        Assert.Equal(100, state.InstallProgress);
+        Assert.Equal("Pro Agent diagnostics complete", state.StatusMessage);
+    }
+
+    [Fact]
+    public async Task QueryBranchVersion_FindsTheNewestVersionOfABranch()
+    {
+        SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+        var proService = new EclipseProService();
+
+        Assert.Equal(new Version(4, 3, 0), await proService.QueryBranchVersionAsync("dev"));
+        Assert.Null(await proService.QueryBranchVersionAsync("feature-none"));
+    }
+
+    public void Dispose() => _machine.Dispose();
+}
