@@ -91,7 +91,7 @@ public static class FileSystem
     {
         // Matching is a case-insensitive substring test, so "App" also counts "MyApp" or "AppHost"
         // as running.
-        return Process.GetProcesses().Where(p => p.ProcessName.IndexOf(processName, StringComparison.OrdinalIgnoreCase) >= 0).ToArray().Length > 0;
+        return Process.GetProcesses().Where(p => NameContains(p, processName)).ToArray().Length > 0;
     }
 
     /// <summary>
@@ -406,11 +406,27 @@ public static class FileSystem
     }
 
     /// <summary>
+    /// Under Mono the name of a listed process is read afterwards, and reading it throws once the
+    /// process has exited; an exited process does not match.
+    /// </summary>
+    private static bool NameContains(Process process, string name)
+    {
+        try
+        {
+            return process.ProcessName.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0;
+        }
+        catch (InvalidOperationException)
+        {
+            return false;
+        }
+    }
+
+    /// <summary>
     /// Uses the same substring matching as IsProcessRunning.
     /// </summary>
     internal static Process[] GetProcessesByName(string name)
     {
-        var processes = Process.GetProcesses().Where(p => p.ProcessName.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0).ToArray();
+        var processes = Process.GetProcesses().Where(p => NameContains(p, name)).ToArray();
 
         Logger.Debug($"Found {processes.Length} running processes with the name {name} at {DateTime.Now:HH:mm:ss.fff}");
         return [.. processes];

@@ -90,8 +90,7 @@ public class ServiceController : IDisposable
         }
 
         File.Delete(PidPath);
-        // Until it is reaped: Mono lists a zombie too, and reading its name then throws.
-        for (var i = 0; i < 50 && Directory.Exists($"/proc/{pid.Value}"); i++)
+        for (var i = 0; i < 50 && IsAlive(pid.Value); i++)
         {
             Thread.Sleep(100);
         }
