@@ -73,8 +73,7 @@ public class EclipseClassicCommands : IEclipseClassicCommands
     {
         try
         {
-            // Explorer is handed the folder without its trailing separator.
-            FileSystem.OpenFolder(_service.InstallLocation.TrimEnd('\\'));
+            FileSystem.OpenFolder(_service.InstallLocation);
         }
         catch (Exception ex)
         {

@@ -78,7 +78,8 @@ public static class FileSystem
     public static void OpenFolder(string folderPath)
     {
         Logger.Debug($"Opening folder: {folderPath}");
-        Process.Start("explorer.exe", folderPath);
+        // Explorer is handed the folder without its trailing separator, which opens the same folder.
+        Process.Start("explorer.exe", folderPath.TrimEnd('\\', '/'));
     }
 
     public static void OpenFile(string filePath, string fileName)

@@ -99,13 +99,16 @@ public class ProJobTests : IDisposable
     }
 
     [Fact]
-    public void Menu_OpensTheInstallFolder_AndTheLinkShowsTheServersNotes()
+    public void Menu_OpensTheInstallAndLogFolders_AndTheLinkShowsTheServersNotes()
     {
         using var toolbox = new RunningToolbox();
 
         toolbox.OnUi(() => toolbox.Control<Button>("eclipseProComponent", "btnAgentContext").PerformClick());
         toolbox.Click("eclipseProComponent", "openInstallFolderToolStripMenuItem");
-        StandIns.WaitFor(() => File.Exists("explorer.log"), "explorer.exe to be asked for the folder");
+        // RavenDB's log folder ends in a separator, which Mono's argument splitting refuses.
+        toolbox.OnUi(() => toolbox.Control<Button>("eclipseProComponent", "btnRavenContext").PerformClick());
+        toolbox.Click("eclipseProComponent", "viewLogsToolStripMenuItem");
+        StandIns.WaitFor(() => File.Exists("explorer.log") && File.ReadAllLines("explorer.log").Length == 2, "explorer.exe to open two folders");
         toolbox.ClickLink("eclipseProComponent", "lnkReleaseNotes");
         var notes = RunningToolbox.Dialog<ReleaseNotesForm>();
 

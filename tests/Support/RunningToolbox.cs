@@ -14,6 +14,8 @@ public sealed class RunningToolbox : IDisposable
     private static readonly BlockingCollection<Action> Starts = [];
     private static readonly Thread UiThread = StartUiThread();
     private readonly ManualResetEventSlim _closed = new();
+    private readonly List<IAsyncResult> _clicks = [];
+    private Exception? _failure;
 
     private static Thread StartUiThread()
     {
@@ -38,20 +40,32 @@ public sealed class RunningToolbox : IDisposable
             {
                 (start ?? (() => new App().Run()))();
             }
+            catch (Exception exception)
+            {
+                _failure = exception;
+            }
             finally
             {
                 _closed.Set();
             }
         });
-        Window = StandIns.WaitFor(() => Application.OpenForms.OfType<MainWindow>().FirstOrDefault(w => w.IsHandleCreated && w.Visible), "the main window");
-        // The Pro panel is set up once the window is shown; its "checking" label goes then. The
-        // RavenDB monitor's first checks, which run Chocolatey twice, are let finish too.
-        WaitFor(() => !Control<Label>("eclipseProComponent", "lblCheckingStatus").Visible, "the Pro panel to be set up");
-        WaitFor(() => Control<Label>("eclipseProComponent", "lblRavenVersion").Text != string.Empty, "the RavenDB check");
+        try
+        {
+            Window = StandIns.WaitFor(() => _failure == null ? Application.OpenForms.OfType<MainWindow>().FirstOrDefault(w => w.IsHandleCreated && w.Visible) : throw _failure, "the main window");
+            // The Pro panel is set up once the window is shown; its "checking" label goes then. The
+            // RavenDB monitor's first checks, which run Chocolatey twice, are let finish too.
+            WaitFor(() => !Control<Label>("eclipseProComponent", "lblCheckingStatus").Visible, "the Pro panel to be set up");
+            WaitFor(() => Control<Label>("eclipseProComponent", "lblRavenVersion").Text != string.Empty, "the RavenDB check");
+        }
+        catch
+        {
+            Close();
+            throw;
+        }
         Thread.Sleep(1000);
     }
 
-    public MainWindow Window { get; }
+    public MainWindow Window { get; } = null!;
 
     public T OnUi<T>(Func<T> read) => (T)Window.Invoke(read);
 
@@ -90,11 +104,11 @@ public sealed class RunningToolbox : IDisposable
     /// </summary>
     public void Click(string component, string? name)
     {
-        Window.BeginInvoke(() =>
+        _clicks.Add(Window.BeginInvoke(() =>
         {
             var item = Control<object>(component, name!);
             if (item is ToolStripItem menuItem) menuItem.PerformClick(); else ((Button)item).PerformClick();
-        });
+        }));
     }
 
     public void WaitFor(Func<bool> probe, string what, int seconds = 90) => StandIns.WaitFor(() => OnUi(probe), what, seconds);
@@ -109,11 +123,11 @@ public sealed class RunningToolbox : IDisposable
     /// </summary>
     public void ClickLink(string component, string name)
     {
-        Window.BeginInvoke(() =>
+        _clicks.Add(Window.BeginInvoke(() =>
         {
             var link = Control<LinkLabel>(component, name);
             typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(link, [new LinkLabelLinkClickedEventArgs(link.Links[0])]);
-        });
+        }));
     }
 
     /// <summary>
@@ -133,9 +147,24 @@ public sealed class RunningToolbox : IDisposable
         return StandIns.WaitFor(() => Application.OpenForms.OfType<T>().FirstOrDefault(form => form.Visible), typeof(T).Name);
     }
 
-    public void Dispose()
+    /// <summary>
+    /// Closes the window once the clicks, and the dialogs they opened, have ended: Mono's message
+    /// loop never ends when its window closes inside a dialog's loop, and every later Toolbox
+    /// would wait behind it. A dialog left open, by a click or by the start, is closed first.
+    /// </summary>
+    private bool Close()
     {
-        Window.BeginInvoke(Window.Close);
-        _closed.Wait(TimeSpan.FromSeconds(30));
+        if (Window == null || !_clicks.All(click => click.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(30))))
+        {
+            foreach (var dialog in Application.OpenForms.Cast<Form>().Where(form => form != Window).ToList())
+            {
+                dialog.BeginInvoke(dialog.Close);
+            }
+        }
+        var ended = _clicks.All(click => click.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(30)));
+        Window?.BeginInvoke(Window.Close);
+        return ended && _closed.Wait(TimeSpan.FromSeconds(30));
     }
+
+    public void Dispose() => Assert.True(Close(), "The Toolbox did not close");
 }
