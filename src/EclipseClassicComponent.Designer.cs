@@ -51,7 +51,7 @@ namespace DRADEREX.Eclipse.Toolbox
             // 
             // lnkReleaseNotes
             // 
-            lnkReleaseNotes.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right;
+            lnkReleaseNotes.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left;
             lnkReleaseNotes.AutoSize = true;
             lnkReleaseNotes.Location = new System.Drawing.Point(292, 72);
             lnkReleaseNotes.Name = "lnkReleaseNotes";
@@ -62,7 +62,7 @@ namespace DRADEREX.Eclipse.Toolbox
             // 
             // lblNewestVersion
             // 
-            lblNewestVersion.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right;
+            lblNewestVersion.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left;
             lblNewestVersion.Font = new System.Drawing.Font("Tahoma", 10F);
             lblNewestVersion.Location = new System.Drawing.Point(292, 45);
             lblNewestVersion.Name = "lblNewestVersion";
@@ -73,7 +73,7 @@ namespace DRADEREX.Eclipse.Toolbox
             // 
             // lblCurrentVersion
             // 
-            lblCurrentVersion.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right;
+            lblCurrentVersion.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left;
             lblCurrentVersion.Font = new System.Drawing.Font("Tahoma", 10F);
             lblCurrentVersion.Location = new System.Drawing.Point(292, 12);
             lblCurrentVersion.Name = "lblCurrentVersion";
@@ -83,7 +83,7 @@ namespace DRADEREX.Eclipse.Toolbox
             // 
             // btnContextMenu
             // 
-            btnContextMenu.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right;
+            btnContextMenu.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left;
             btnContextMenu.BackColor = System.Drawing.SystemColors.Control;
             btnContextMenu.ContextMenuStrip = mnuMoreMain;
             btnContextMenu.FlatAppearance.BorderSize = 0;

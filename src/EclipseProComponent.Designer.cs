@@ -108,7 +108,6 @@ partial class EclipseProComponent
         // 
         // grpAgent
         // 
-        grpAgent.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
         grpAgent.Controls.Add(btnAgentContext);
         grpAgent.Controls.Add(lblProAgentVersion);
         grpAgent.Controls.Add(lblEclipseProAgentRunning);
@@ -125,6 +124,7 @@ partial class EclipseProComponent
         // btnAgentContext
         // 
         btnAgentContext.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+        btnAgentContext.AutoSize = true;
         btnAgentContext.BackColor = SystemColors.Control;
         btnAgentContext.FlatAppearance.BorderSize = 0;
         btnAgentContext.FlatStyle = FlatStyle.Flat;
@@ -201,6 +201,7 @@ partial class EclipseProComponent
         // btnServerContext
         // 
         btnServerContext.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+        btnServerContext.AutoSize = true;
         btnServerContext.BackColor = SystemColors.Control;
         btnServerContext.FlatAppearance.BorderSize = 0;
         btnServerContext.FlatStyle = FlatStyle.Flat;
@@ -269,13 +270,13 @@ partial class EclipseProComponent
         flpSubInstallers.Margin = new Padding(3, 2, 3, 2);
         flpSubInstallers.MinimumSize = new Size(475, 0);
         flpSubInstallers.Name = "flpSubInstallers";
+        flpSubInstallers.WrapContents = false;
         flpSubInstallers.Size = new Size(476, 261);
         flpSubInstallers.TabIndex = 8;
         flpSubInstallers.Visible = false;
         // 
         // grpRaven
         // 
-        grpRaven.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
         grpRaven.Controls.Add(lblRavenUpdateAvailable);
         grpRaven.Controls.Add(btnRavenContext);
         grpRaven.Controls.Add(lblRavenRunning);
@@ -304,6 +305,7 @@ partial class EclipseProComponent
         // btnRavenContext
         // 
         btnRavenContext.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+        btnRavenContext.AutoSize = true;
         btnRavenContext.BackColor = SystemColors.Control;
         btnRavenContext.FlatAppearance.BorderSize = 0;
         btnRavenContext.FlatStyle = FlatStyle.Flat;
@@ -423,9 +425,9 @@ partial class EclipseProComponent
         flpMainContainer.Dock = DockStyle.Fill;
         flpMainContainer.FlowDirection = FlowDirection.TopDown;
         flpMainContainer.Location = new Point(13, 12);
-        flpMainContainer.MaximumSize = new Size(460, 0);
         flpMainContainer.MinimumSize = new Size(480, 0);
         flpMainContainer.Name = "flpMainContainer";
+        flpMainContainer.WrapContents = false;
         flpMainContainer.Size = new Size(480, 400);
         flpMainContainer.TabIndex = 26;
         // 

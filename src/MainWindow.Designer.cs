@@ -142,8 +142,8 @@ namespace DRADEREX.Eclipse.Toolbox
             AutoScaleDimensions = new System.Drawing.SizeF(13F, 29F);
             AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             ClientSize = new System.Drawing.Size(630, 853);
-            Controls.Add(supervisorPanel);
             Controls.Add(mainPanel);
+            Controls.Add(supervisorPanel);
             Controls.Add(groupBox1);
             Font = new System.Drawing.Font("Tahoma", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             Icon = (System.Drawing.Icon)resources.GetObject("$this.Icon");

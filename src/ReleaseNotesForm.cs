@@ -33,12 +33,14 @@ namespace DRADEREX.Eclipse.Toolbox
       };
 
       var buttonPanel = new Panel { Dock = DockStyle.Bottom, Height = 40 };
-      buttonPanel.Controls.Add(closeButton);
 
       // Docking goes in reverse order of adding, so the bottom panel is laid out first and the
       // filled text box takes the remaining space.
       this.Controls.Add(_textBox);
       this.Controls.Add(buttonPanel);
+      // Added once the panel is docked to the form's width, so the right anchor keeps the button
+      // at that edge.
+      buttonPanel.Controls.Add(closeButton);
     }
   }
 }

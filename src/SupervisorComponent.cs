@@ -453,7 +453,7 @@ namespace DRADEREX.Eclipse.Toolbox
             // 
             // lnkReleaseNotes
             // 
-            lnkReleaseNotes.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+            lnkReleaseNotes.Anchor = AnchorStyles.Top | AnchorStyles.Left;
             lnkReleaseNotes.AutoSize = true;
             lnkReleaseNotes.Location = new System.Drawing.Point(169, 94);
             lnkReleaseNotes.Name = "lnkReleaseNotes";
@@ -587,6 +587,7 @@ namespace DRADEREX.Eclipse.Toolbox
             // 
             AutoScaleDimensions = new System.Drawing.SizeF(8F, 20F);
             AutoScaleMode = AutoScaleMode.Font;
+            AutoScroll = true;
             Controls.Add(pbLogo);
             Controls.Add(lblErrors);
             Controls.Add(lblStatusMessages);

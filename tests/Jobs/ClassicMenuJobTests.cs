@@ -28,7 +28,7 @@ public class ClassicMenuJobTests : IDisposable
         toolbox.ClickLink("eclipseClassicComponent", "lnkReleaseNotes");
         var notes = RunningToolbox.Dialog<ReleaseNotesForm>();
 
-        Assert.False(toolbox.Visible("eclipseClassicComponent", "lblErrors"));
+        Assert.False(toolbox.InSight("eclipseClassicComponent", "lblErrors"));
         Assert.Equal("Eclipse Classic 8.5.0.0 Release Notes", notes.Text);
         notes.Invoke(notes.Close);
     }

@@ -34,7 +34,7 @@ public class ProJobTests : IDisposable
         _machine.Choco("uninstall draderex-eclipse-agent -y");
         _machine.Choco("uninstall draderex-eclipse-server -y");
         using var toolbox = new RunningToolbox();
-        Assert.True(toolbox.Visible("eclipseProComponent", "btnInstall"));
+        Assert.True(toolbox.InSight("eclipseProComponent", "btnInstall"));
 
         toolbox.Click("eclipseProComponent", "btnInstall");
         toolbox.WaitForText("lblErrors", null, "Install cannot proceed. Classic serial number is not recognized.");
@@ -85,7 +85,7 @@ public class ProJobTests : IDisposable
         using var toolbox = new RunningToolbox();
         void ServiceMenu()
         {
-            toolbox.OnUi(() => toolbox.Control<Button>("eclipseProComponent", "btnServerContext").PerformClick());
+            toolbox.Click("eclipseProComponent", "btnServerContext");
             toolbox.OnUi(() => toolbox.Control<ContextMenuStrip>("eclipseProComponent", "mnuMoreMain").Close());
             toolbox.Click("eclipseProComponent", "stopStartServiceToolStripMenuItem");
         }
@@ -103,10 +103,10 @@ public class ProJobTests : IDisposable
     {
         using var toolbox = new RunningToolbox();
 
-        toolbox.OnUi(() => toolbox.Control<Button>("eclipseProComponent", "btnAgentContext").PerformClick());
+        toolbox.Click("eclipseProComponent", "btnAgentContext");
         toolbox.Click("eclipseProComponent", "openInstallFolderToolStripMenuItem");
         // RavenDB's log folder ends in a separator, which Mono's argument splitting refuses.
-        toolbox.OnUi(() => toolbox.Control<Button>("eclipseProComponent", "btnRavenContext").PerformClick());
+        toolbox.Click("eclipseProComponent", "btnRavenContext");
         toolbox.Click("eclipseProComponent", "viewLogsToolStripMenuItem");
         StandIns.WaitFor(() => File.Exists("explorer.log") && File.ReadAllLines("explorer.log").Length == 2, "explorer.exe to open two folders");
         toolbox.ClickLink("eclipseProComponent", "lnkReleaseNotes");

@@ -20,9 +20,9 @@ public class StartJobsTests : IDisposable
 
         using var toolbox = new RunningToolbox(() => main.Invoke(null, null));
 
-        Assert.True(toolbox.Visible("eclipseClassicComponent", "lblDescription"));
-        Assert.True(toolbox.Visible("eclipseProComponent", "lblDescription"));
-        Assert.True(toolbox.Visible("supervisorComponent", "lblCurrentVersionLabel"));
+        Assert.True(toolbox.InSight("eclipseClassicComponent", "lblDescription"));
+        Assert.True(toolbox.InSight("eclipseProComponent", "lblDescription"));
+        Assert.True(toolbox.InSight("supervisorComponent", "lblCurrentVersionLabel"));
         Assert.Equal("Scheduled portal maintenance on Saturday 02:00-04:00 UTC.", toolbox.OnUi(() => toolbox.Control<Label>("lblErrors").Text));
         Assert.False(File.Exists(@"C:\ProgramData\DRADEREX Controls\supervisor-upgrade.lock"));
         // log4net places a relative log path (a Windows path under Mono) in the application folder.
@@ -39,8 +39,8 @@ public class StartJobsTests : IDisposable
         toolbox.WaitForText("eclipseClassicComponent", "lblRunning", "Running");
         Assert.Equal("8.4.0", toolbox.Text("eclipseClassicComponent", "lblCurrentVersion"));
         Assert.Equal("8.5.0", toolbox.Text("eclipseClassicComponent", "lblNewestVersion"));
-        Assert.True(toolbox.Visible("eclipseClassicComponent", "lblUpdateAvailable"));
-        Assert.True(toolbox.Visible("btnUpdateAll", null));
+        Assert.True(toolbox.InSight("eclipseClassicComponent", "lblUpdateAvailable"));
+        Assert.True(toolbox.InSight("btnUpdateAll", null));
     }
 
     [Fact]
@@ -55,9 +55,9 @@ public class StartJobsTests : IDisposable
         Assert.Equal("4.1.0", toolbox.Text("eclipseProComponent", "lblCurrentVersion"));
         Assert.Equal("4.1.0", toolbox.Text("eclipseProComponent", "lblProAgentVersion"));
         Assert.Equal("4.2.0", toolbox.Text("eclipseProComponent", "lblNewestVersion"));
-        Assert.True(toolbox.Visible("eclipseProComponent", "lblUpdateAvailable"));
+        Assert.True(toolbox.InSight("eclipseProComponent", "lblUpdateAvailable"));
         Assert.Contains("6.0.105", toolbox.Text("eclipseProComponent", "lblRavenUpdateAvailable"));
-        Assert.False(toolbox.Visible("eclipseProComponent", "lblCheckingStatus"));
+        Assert.False(toolbox.InSight("eclipseProComponent", "lblCheckingStatus"));
     }
 
     [Fact]
@@ -68,7 +68,7 @@ public class StartJobsTests : IDisposable
         Assert.Equal("Not Installed", toolbox.Text("supervisorComponent", "lblRunning"));
         Assert.Equal("2.0.0", toolbox.Text("supervisorComponent", "lblNewestVersion"));
         Assert.Equal("Install", toolbox.Text("supervisorComponent", "btnInstall"));
-        Assert.True(toolbox.Visible("supervisorComponent", "btnInstall"));
+        Assert.True(toolbox.InSight("supervisorComponent", "btnInstall"));
         Assert.Equal("Learn More", toolbox.Text("supervisorComponent", "lnkReleaseNotes"));
     }
 

@@ -21,19 +21,20 @@ public class SupervisorJobTests : IDisposable
     [Fact]
     public void Panel_InstallsControlsOpensAndUninstalls_TheSupervisor()
     {
-        if (Directory.Exists(LogsFolder))
-        {
-            Directory.Delete(LogsFolder, true);
-        }
         using var toolbox = new RunningToolbox();
 
-        toolbox.Click("supervisorComponent", "viewLogsToolStripMenuItem");
-        toolbox.WaitForText("supervisorComponent", "lblErrors", "Log folder not found");
         toolbox.Click("supervisorComponent", "btnInstall");
         toolbox.WaitForText("supervisorComponent", "lblRunning", "Running");
         Assert.Equal("2.0.0", toolbox.Text("supervisorComponent", "lblCurrentVersion"));
         Assert.Equal("Release Notes", toolbox.Text("supervisorComponent", "lnkReleaseNotes"));
-        Assert.False(toolbox.Visible("supervisorComponent", "btnInstall"));
+        Assert.False(toolbox.InSight("supervisorComponent", "btnInstall"));
+        if (Directory.Exists(LogsFolder))
+        {
+            Directory.Delete(LogsFolder, true);
+        }
+        toolbox.Click("supervisorComponent", "viewLogsToolStripMenuItem");
+        toolbox.WaitForText("supervisorComponent", "lblErrors", "Log folder not found");
+        Directory.CreateDirectory(LogsFolder);
 
         toolbox.Click("supervisorComponent", "stopServiceToolStripMenuItem");
         toolbox.WaitForText("supervisorComponent", "lblRunning", "Not Running");

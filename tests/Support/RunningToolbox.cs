@@ -82,7 +82,7 @@ public sealed class RunningToolbox : IDisposable
 
     public static T Field<T>(object owner, string name)
     {
-        return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(owner)!;
+        return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(owner)!;
     }
 
     /// <summary>
@@ -97,13 +97,45 @@ public sealed class RunningToolbox : IDisposable
 
     public string Text(string component, string? label) => OnUi(() => Control<Control>(component, label).Text);
 
-    public bool Visible(string component, string? control) => OnUi(() => Control<Control>(component, control).Visible);
+    public bool InSight(string component, string? control) => OnUi(() => InSight(Control<Control>(component, control)));
+
+    /// <summary>
+    /// Whether a user sees the whole control, once the panels that scroll have scrolled to it: it is
+    /// visible, and inside the client area of every parent up to its window.
+    /// </summary>
+    private static bool InSight(Control control)
+    {
+        for (var parent = control.Parent; parent != null; parent = parent.Parent)
+        {
+            if (parent is ScrollableControl { AutoScroll: true } panel)
+            {
+                var shown = panel.RectangleToClient(control.RectangleToScreen(control.ClientRectangle));
+                static int Shift(int near, int far, int size) => near < 0 ? near : Math.Max(0, Math.Min(far - size, near));
+                panel.AutoScrollPosition = new System.Drawing.Point(Shift(shown.Left, shown.Right, panel.ClientSize.Width) - panel.AutoScrollPosition.X, Shift(shown.Top, shown.Bottom, panel.ClientSize.Height) - panel.AutoScrollPosition.Y);
+            }
+        }
+        var bounds = control.RectangleToScreen(control.ClientRectangle);
+        for (var parent = control.Parent; parent != null; parent = parent.Parent)
+        {
+            if (!parent.RectangleToScreen(parent.ClientRectangle).Contains(bounds))
+            {
+                return false;
+            }
+        }
+        return control.Visible;
+    }
 
     /// <summary>
     /// Clicks a button or menu item on the UI thread and returns without waiting for what it starts.
+    /// A menu item is reached through the "..." button that opened its menu, which must be in sight.
     /// </summary>
     public void Click(string component, string? name)
     {
+        Assert.True(OnUi(() => InSight(Control<object>(component, name!) switch
+        {
+            ToolStripItem => Field<Control?>(Control<object>(component), "btnContextMenu") ?? Field<Control>(Control<object>(component), "_currentContextMenu"),
+            var button => (Control)button
+        })), $"{name} is out of sight");
         _clicks.Add(Window.BeginInvoke(() =>
         {
             var item = Control<object>(component, name!);
@@ -123,6 +155,7 @@ public sealed class RunningToolbox : IDisposable
     /// </summary>
     public void ClickLink(string component, string name)
     {
+        Assert.True(InSight(component, name), $"{name} is out of sight");
         _clicks.Add(Window.BeginInvoke(() =>
         {
             var link = Control<LinkLabel>(component, name);
