@@ -433,7 +433,7 @@ namespace DRADEREX.Eclipse.Toolbox
             // 
             btnContextMenu.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             btnContextMenu.BackgroundImageLayout = ImageLayout.Center;
-            btnContextMenu.Location = new System.Drawing.Point(500, 21);
+            btnContextMenu.Location = new System.Drawing.Point(500, 0);
             btnContextMenu.Name = "btnContextMenu";
             btnContextMenu.Size = new System.Drawing.Size(33, 29);
             btnContextMenu.TabIndex = 11;

@@ -531,7 +531,7 @@ namespace DRADEREX.Eclipse.Toolbox.Commands
             {
                 // The stored location is reduced to its parent directory before opening. For
                 // example, "C:\App\Server\app.exe" opens "C:\App\Server".
-                installPath = Path.GetDirectoryName(installPath);
+                installPath = installPath.Substring(0, installPath.LastIndexOfAny(new[] { '\\', '/' }));
                 Utility.FileSystem.OpenFolder(installPath);
             }
         }

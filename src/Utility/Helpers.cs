@@ -44,6 +44,12 @@ public static class Helpers
 
     public static void OpenUrl(string url)
     {
+        // Mono 6 on Linux no longer hands an address to the desktop's opener, so it is started here.
+        if (Type.GetType("Mono.Runtime") != null)
+        {
+            Process.Start("xdg-open", url);
+            return;
+        }
         Process.Start(new ProcessStartInfo(url)
         {
             UseShellExecute = true

@@ -151,6 +151,8 @@ static class Product
     {
         var path = Path0(req);
         var method = req.HttpMethod.ToUpperInvariant();
+        if (path == "" && method == "GET")
+            return new Reply(200, "<!DOCTYPE html><title>RavenDB Studio</title>", "text/html; charset=utf-8");
         if (path == "/build/version" && method == "GET")
             return Json(200, "{\"ProductVersion\":" + Quote(Parts(2)) + ",\"FullVersion\":" + Quote(Parts(3)) + "}");
         if (path == "/admin/databases")

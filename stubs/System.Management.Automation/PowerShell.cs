@@ -12,6 +12,26 @@ namespace System.Management.Automation;
 
 public sealed class PowerShell : IDisposable
 {
+    // Windows PowerShell's Get-Service, which pwsh on Linux lacks: the service table services/ of the
+    // stand-in machine (services/<Name> registered, services/<Name>.pid while it runs), for names or wildcards.
+    private const string GetService = @"
+function Get-Service([string[]]$Name = '*') {
+    $table = Join-Path (Get-Location).Path 'services'
+    foreach ($pattern in $Name) {
+        $entries = @(Get-ChildItem -LiteralPath $table -File -ErrorAction SilentlyContinue | Where-Object { $_.Name -notmatch '\.(pid|log)$' -and $_.Name -like $pattern })
+        if ($entries.Count -eq 0 -and -not [WildcardPattern]::ContainsWildcardCharacters($pattern)) {
+            Write-Error ""Cannot find any service with service name '$pattern'.""
+        }
+        foreach ($entry in $entries) {
+            $pidFile = $entry.FullName + '.pid'
+            $stat = if (Test-Path -LiteralPath $pidFile) { Get-Content -LiteralPath ('/proc/' + (Get-Content -LiteralPath $pidFile).Trim() + '/stat') -Raw -ErrorAction SilentlyContinue }
+            $running = $stat -and $stat.Substring($stat.LastIndexOf(')') + 2, 1) -ne 'Z'
+            [pscustomobject]@{ Name = $entry.Name; Status = $(if ($running) { 'Running' } else { 'Stopped' }) }
+        }
+    }
+}
+";
+
     private readonly List<KeyValuePair<string, object>> _parameters = new List<KeyValuePair<string, object>>();
     private string _script;
 
@@ -80,6 +100,7 @@ public sealed class PowerShell : IDisposable
         // Drive C: is the stand-in machine (the current folder), so scripts' C:\ paths resolve.
         return
             "New-PSDrive -Name C -PSProvider FileSystem -Root (Get-Location).Path | Out-Null\n" +
+            GetService +
             "function Out-StandInRecord([string]$kind, [string]$text) { '" + tag + "' + $kind + $text.Replace('\\', '\\\\').Replace(\"`r\", '\\r').Replace(\"`n\", '\\n') }\n" +
             call + " 6>&1 2>&1 | ForEach-Object {\n" +
             "    if ($_ -is [System.Management.Automation.InformationRecord]) {\n" +

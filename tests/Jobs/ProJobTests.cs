@@ -99,16 +99,23 @@ public class ProJobTests : IDisposable
     }
 
     [Fact]
-    public void Menu_OpensTheInstallAndLogFolders_AndTheLinkShowsTheServersNotes()
+    public void Menu_OpensTheApplicationAndTheInstallAndLogFolders_AndTheLinkShowsTheServersNotes()
     {
         using var toolbox = new RunningToolbox();
 
+        toolbox.Click("eclipseProComponent", "btnServerContext");
+        toolbox.Click("eclipseProComponent", "openInstallFolderToolStripMenuItem");
         toolbox.Click("eclipseProComponent", "btnAgentContext");
         toolbox.Click("eclipseProComponent", "openInstallFolderToolStripMenuItem");
         // RavenDB's log folder ends in a separator, which Mono's argument splitting refuses.
         toolbox.Click("eclipseProComponent", "btnRavenContext");
         toolbox.Click("eclipseProComponent", "viewLogsToolStripMenuItem");
-        StandIns.WaitFor(() => File.Exists("explorer.log") && File.ReadAllLines("explorer.log").Length == 2, "explorer.exe to open two folders");
+        toolbox.Click("eclipseProComponent", "openApplicationToolStripMenuItem");
+        StandIns.WaitFor(() => File.Exists("explorer.log") && File.ReadAllLines("explorer.log").Length == 3, "explorer.exe to open three folders");
+        // Explorer gets the folders as Mono's argument splitting leaves them: without backslashes.
+        Assert.Contains("C:ProgramDatachocolateylibdraderex-eclipse-servertools", File.ReadAllLines("explorer.log"));
+        StandIns.WaitFor(() => File.Exists("browser.log") && File.ReadAllLines("browser.log").Length == 1, "the browser to open RavenDB");
+        Assert.Equal(["http://localhost:58085"], File.ReadAllLines("browser.log"));
         toolbox.ClickLink("eclipseProComponent", "lnkReleaseNotes");
         var notes = RunningToolbox.Dialog<ReleaseNotesForm>();
 
@@ -117,18 +124,27 @@ public class ProJobTests : IDisposable
     }
 
     [Fact]
-    public void Diagnostics_StreamTheScriptsOutput_ToTheEnd()
+    public void Diagnostics_ReportTheRunningServicesAndInstalledProducts_ToTheEnd()
     {
-        File.WriteAllText(@"C:\/databases.txt", "Eclipse\n");
         using var toolbox = new RunningToolbox();
         var state = State(toolbox);
 
         toolbox.Run(() => Commands(toolbox).RunDiagnosticsAsync());
         Assert.Contains("Agent Version: 4.1.0.0", state.InstallOutput);
+        Assert.Contains("Service: DRADEREXEclipseProServer - Status: Running", state.InstallOutput);
+        toolbox.Run(() => Commands(toolbox).RunRavenDiagnosticsAsync());
+        Assert.Contains("RavenDB is running but database may not exist or be accessible", state.InstallOutput);
+        Assert.Contains("Service: RavenDB - Status: Running", state.InstallOutput);
+        Assert.Contains("RavenDB Version: 6.0.100.0", state.InstallOutput);
+        File.WriteAllText(@"C:\/databases.txt", "Eclipse\n");
         toolbox.Run(() => Commands(toolbox).RunRavenDiagnosticsAsync());
         Assert.Contains("Database Name: Eclipse", state.InstallOutput);
         toolbox.Run(() => Commands(toolbox).RunProAgentDiagnosticsAsync());
 
+        Assert.Contains("Service: DRADEREXEclipseProAgent - Status: Running", state.InstallOutput);
+        Assert.Contains("Pro Agent File Version: 4.1.0.0", state.InstallOutput);
+        Assert.Contains("Log directory exists", state.InstallOutput);
+        Assert.DoesNotContain("ERROR", state.InstallOutput);
         Assert.Contains("Diagnostics complete.", state.InstallOutput);
         Assert.Contains("Diagnostics finished.", state.InstallOutput);
         Assert.Equal(100, state.InstallProgress);

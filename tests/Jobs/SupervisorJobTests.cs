@@ -23,9 +23,14 @@ public class SupervisorJobTests : IDisposable
     {
         using var toolbox = new RunningToolbox();
 
+        toolbox.ClickLink("supervisorComponent", "lnkReleaseNotes");
+        StandIns.WaitFor(() => File.Exists("browser.log") && File.ReadAllLines("browser.log").Length == 1, "the browser to open the product page");
+        Assert.Equal(["https://www.vendor.example/product/eclipse-supervisor/"], File.ReadAllLines("browser.log"));
         toolbox.Click("supervisorComponent", "btnInstall");
         toolbox.WaitForText("supervisorComponent", "lblRunning", "Running");
         Assert.Equal("2.0.0", toolbox.Text("supervisorComponent", "lblCurrentVersion"));
+        Assert.True(toolbox.InSight("supervisorComponent", "lblCurrentVersion"));
+        Assert.Empty(toolbox.Overlapping("supervisorComponent", "lblCurrentVersion"));
         Assert.Equal("Release Notes", toolbox.Text("supervisorComponent", "lnkReleaseNotes"));
         Assert.False(toolbox.InSight("supervisorComponent", "btnInstall"));
         if (Directory.Exists(LogsFolder))

@@ -126,6 +126,15 @@ public sealed class RunningToolbox : IDisposable
     }
 
     /// <summary>
+    /// The names of the shown controls beside a control that lie over it.
+    /// </summary>
+    public string[] Overlapping(string component, string name) => OnUi(() =>
+    {
+        var control = Control<Control>(component, name);
+        return control.Parent.Controls.Cast<Control>().Where(other => other != control && other.Visible && other.Bounds.IntersectsWith(control.Bounds)).Select(other => other.Name).ToArray();
+    });
+
+    /// <summary>
     /// Clicks a button or menu item on the UI thread and returns without waiting for what it starts.
     /// A menu item is reached through the "..." button that opened its menu, which must be in sight.
     /// </summary>
