@@ -195,6 +195,16 @@ namespace DRADEREX.Eclipse.Toolbox.Commands
                 _state.IsInstalling = true;
                 _state.StatusMessage = string.Empty;
                 
+                // Returns before any service is stopped when the portal sent no version for a
+                // product that this install updates.
+                if ((_versionService.RavenDbVersion == null && !_state.IsRavenDbSupervisorManaged)
+                    || (_versionService.EclipseProServerVersion == null && !_state.IsServerSupervisorManaged))
+                {
+                    _state.StatusMessageType = ProgressMessageType.Error;
+                    _state.StatusMessage = "Cannot determine target version for Eclipse Pro install";
+                    return false;
+                }
+                
                 // Runs on a thread-pool thread so service stops and package installs don't block
                 // the UI. The state setters inside are called from that thread.
                 await Task.Run(async () =>
@@ -208,94 +218,100 @@ namespace DRADEREX.Eclipse.Toolbox.Commands
                         _proService.StopServices();
                     }
         
-                    // Load RavenDB license from resources folder
                     try
                     {
-                        var licensePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "resources", "RavenStarterLicense.json");
-                        if (File.Exists(licensePath))
+                        // Load RavenDB license from resources folder
+                        try
                         {
-                            var licenseContent = await File.ReadAllTextAsync(licensePath);
-                            _ravenService.SetLicense(licenseContent);
+                            var licensePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "resources", "RavenStarterLicense.json");
+                            if (File.Exists(licensePath))
+                            {
+                                var licenseContent = await File.ReadAllTextAsync(licensePath);
+                                _ravenService.SetLicense(licenseContent);
                             
-                            Logger.Debug("RavenDB license loaded from resources");
+                                Logger.Debug("RavenDB license loaded from resources");
+                            }
+                            else
+                            {
+                                Logger.Warn($"RavenDB license file not found at {licensePath}");
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            Logger.Error(ex, "Failed to load RavenDB license");
+                        }
+        
+                        // Skip RavenDB update if supervisor-managed
+                        if (_state.IsRavenDbSupervisorManaged)
+                        {
+                            Logger.Info("RavenDB is managed by the supervisor — skipping Chocolatey update");
+                            _state.StatusMessage = "RavenDB updates are managed by the Eclipse Supervisor. Skipping...";
                         }
                         else
                         {
-                            Logger.Warn($"RavenDB license file not found at {licensePath}");
-                        }
-                    }
-                    catch (Exception ex)
-                    {
-                        Logger.Error(ex, "Failed to load RavenDB license");
-                    }
-        
-                    // Skip RavenDB update if supervisor-managed
-                    if (_state.IsRavenDbSupervisorManaged)
-                    {
-                        Logger.Info("RavenDB is managed by the supervisor — skipping Chocolatey update");
-                        _state.StatusMessage = "RavenDB updates are managed by the Eclipse Supervisor. Skipping...";
-                    }
-                    else
-                    {
-                        _state.StatusMessage = "Attempting to update RavenDb...";
+                            _state.StatusMessage = "Attempting to update RavenDb...";
                         
-                        // Needs _versionService.RavenDbVersion to be non-null. A failed update
-                        // ends the lambda before any validation.
-                        if (!await _ravenService.InstallOrUpdateIfNecessaryAsync(_versionService.RavenDbVersion.Version))
-                        {
-                            Logger.Debug("RavenDb update was not successful");
-                            return;
+                            // Needs _versionService.RavenDbVersion to be non-null. A failed update
+                            // ends the lambda before any validation.
+                            if (!await _ravenService.InstallOrUpdateIfNecessaryAsync(_versionService.RavenDbVersion.Version))
+                            {
+                                Logger.Debug("RavenDb update was not successful");
+                                return;
+                            }
+        
+                            Logger.Debug("RavenDb update was successful");
                         }
         
-                        Logger.Debug("RavenDb update was successful");
-                    }
-        
-                    // Port and database checks run even when RavenDB is supervisor-managed,
-                    // because the server install below needs a reachable database either way.
-                    _state.StatusMessage = "Validating Raven Installation";
+                        // Port and database checks run even when RavenDB is supervisor-managed,
+                        // because the server install below needs a reachable database either way.
+                        _state.StatusMessage = "Validating Raven Installation";
                     
-                    if (!await _ravenService.ValidatePortAsync())
-                    {
-                        _state.StatusMessageType = ProgressMessageType.Error;
-                        _state.StatusMessage = $"RavenDb is not running on port {_ravenService.Port}";
-                        return;
-                    }
-                    
-                    // A missing Eclipse database is created automatically. Only a failed creation
-                    // stops the run.
-                    if (!await _ravenService.CheckIfEclipseDatabaseExistsAsync())
-                    {
-                        _state.StatusMessageType = ProgressMessageType.Info;
-                        _state.StatusMessage = "RavenDb does not have the Eclipse database. Creating...";
-                        
-                        if (!await _ravenService.CreateEclipseDatabaseAsync())
+                        if (!await _ravenService.ValidatePortAsync())
                         {
                             _state.StatusMessageType = ProgressMessageType.Error;
-                            _state.StatusMessage = "Could not create the Eclipse database. Do it manually, and restart Toolbox.";
+                            _state.StatusMessage = $"RavenDb is not running on port {_ravenService.Port}";
                             return;
                         }
-                    }
                     
-                    // Skip Pro Server install if supervisor-managed
-                    if (_state.IsServerSupervisorManaged)
-                    {
-                        Logger.Info("Eclipse Pro Server is managed by the supervisor — skipping Chocolatey update");
-                        _state.StatusMessage = "Pro Server updates are managed by the Eclipse Supervisor. Skipping...";
-                    }
-                    else
-                    {
-                        _state.StatusMessage = "Attempting to update Eclipse Pro";
+                        // A missing Eclipse database is created automatically. Only a failed creation
+                        // stops the run.
+                        if (!await _ravenService.CheckIfEclipseDatabaseExistsAsync())
+                        {
+                            _state.StatusMessageType = ProgressMessageType.Info;
+                            _state.StatusMessage = "RavenDb does not have the Eclipse database. Creating...";
                         
-                        // Reaching this point means the port check passed and the database exists
-                        // or was just created.
-                        Logger.Debug("RavenDb is installed, running at the correct port, and has the Eclipse database");
-                        
-                        await _proService.InstallAsync(_versionService.EclipseProServerVersion.Version);
-                    }
+                            if (!await _ravenService.CreateEclipseDatabaseAsync())
+                            {
+                                _state.StatusMessageType = ProgressMessageType.Error;
+                                _state.StatusMessage = "Could not create the Eclipse database. Do it manually, and restart Toolbox.";
+                                return;
+                            }
+                        }
                     
-                    // Services are started even when the server install was skipped for the
-                    // supervisor. This restarts what was stopped at the beginning.
-                    _proService.StartServices();
+                        // Skip Pro Server install if supervisor-managed
+                        if (_state.IsServerSupervisorManaged)
+                        {
+                            Logger.Info("Eclipse Pro Server is managed by the supervisor — skipping Chocolatey update");
+                            _state.StatusMessage = "Pro Server updates are managed by the Eclipse Supervisor. Skipping...";
+                        }
+                        else
+                        {
+                            _state.StatusMessage = "Attempting to update Eclipse Pro";
+                        
+                            // Reaching this point means the port check passed and the database exists
+                            // or was just created.
+                            Logger.Debug("RavenDb is installed, running at the correct port, and has the Eclipse database");
+                        
+                            await _proService.InstallAsync(_versionService.EclipseProServerVersion.Version);
+                        }
+                    }
+                    finally
+                    {
+                        // Services are started on every path, after an early stop or a failure too,
+                        // and even when the server install was skipped for the supervisor. This
+                        // restarts what was stopped at the beginning.
+                        _proService.StartServices();
+                    }
                 });
                 
                 // Refreshes from the services rather than trusting the event stream, so installed
@@ -378,11 +394,16 @@ namespace DRADEREX.Eclipse.Toolbox.Commands
                     
                     _state.StatusMessage = "Updating Eclipse Pro Agent...";
                     
-                    // Install agent only
-                    await _proService.InstallAgentOnlyAsync(targetVersion);
-                    
-                    // Start agent service
-                    Utility.FileSystem.StartService(EclipseProService.ProAgentServiceName);
+                    try
+                    {
+                        // Install agent only
+                        await _proService.InstallAgentOnlyAsync(targetVersion);
+                    }
+                    finally
+                    {
+                        // Start agent service, also when the install failed
+                        Utility.FileSystem.StartService(EclipseProService.ProAgentServiceName);
+                    }
                 });
                 
                 UpdateStateFromServices();
@@ -644,6 +665,8 @@ Write-Information 'Diagnostics complete.'
                 // it has that extension.
                 var scriptPath = Path.ChangeExtension(tempFile, ".ps1");
                 await File.WriteAllTextAsync(scriptPath, diagnosticScript);
+                // The empty temp file only gave the script its unique name.
+                File.Delete(tempFile);
                 
                 await Utility.FileSystem.RunAndMonitorPowershell(
                     scriptPath,
@@ -767,6 +790,8 @@ Write-Information 'Diagnostics complete.'
                 // Same .ps1 requirement as the server diagnostics.
                 var scriptPath = Path.ChangeExtension(tempFile, ".ps1");
                 await File.WriteAllTextAsync(scriptPath, diagnosticScript);
+                // The empty temp file only gave the script its unique name.
+                File.Delete(tempFile);
                 
                 await Utility.FileSystem.RunAndMonitorPowershell(
                     scriptPath,
@@ -899,6 +924,8 @@ Write-Information 'Diagnostics complete.'
                 // Same .ps1 requirement as the other diagnostics.
                 var scriptPath = Path.ChangeExtension(tempFile, ".ps1");
                 await File.WriteAllTextAsync(scriptPath, diagnosticScript);
+                // The empty temp file only gave the script its unique name.
+                File.Delete(tempFile);
                 
                 await Utility.FileSystem.RunAndMonitorPowershell(
                     scriptPath,

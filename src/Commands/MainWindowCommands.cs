@@ -116,8 +116,11 @@ public class MainWindowCommands : IMainWindowCommands
                 return true; // If the Classic upgrade did not succeed, don't try other upgrades
             }
 
-            // Pro Updates and 1st time installs
-            await DoEclipseProAndRavenInstalls(false);
+            // Pro and RavenDB updates; a first Pro install goes through InstallProInitialAsync
+            if (_state.ProHasUpdate || (_state.IsProInstalled && _state.RavenHasUpdate))
+            {
+                await DoEclipseProAndRavenInstalls(false);
+            }
 
             // Supervisor Updates and 1st time installs
             if (_state.SupervisorHasUpdate)
@@ -160,7 +163,7 @@ public class MainWindowCommands : IMainWindowCommands
         try
         {
             // don't allow upgrade install if not available for download
-            if (!_versionService.EclipseClassicVersion.Available)
+            if (_versionService.EclipseClassicVersion?.Available != true)
             {
                 _state.ErrorMessage = "Eclipse Classic is not available for download. Please contact support for assistance.";
                 return false;
@@ -207,8 +210,8 @@ public class MainWindowCommands : IMainWindowCommands
             }
 
             // don't allow upgrade install if not available for download
-            if (_versionService.EclipseProServerVersion.Available == false
-                || _versionService.EclipseProAgentVersion.Available == false)
+            if (_versionService.EclipseProServerVersion?.Available != true
+                || _versionService.EclipseProAgentVersion?.Available != true)
             {
                 _state.ErrorMessage = "Eclipse Pro is not available for download. Please contact support for assistance.";
                 return false;

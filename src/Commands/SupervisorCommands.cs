@@ -173,6 +173,7 @@ public class SupervisorCommands : ISupervisorCommands
         {
             Logger.Error(ex, "Failed to start service");
             _state.ErrorMessage = ex.Message;
+            _state.StatusMessage = string.Empty;
             return false;
         }
     }
@@ -199,6 +200,7 @@ public class SupervisorCommands : ISupervisorCommands
         {
             Logger.Error(ex, "Failed to stop service");
             _state.ErrorMessage = ex.Message;
+            _state.StatusMessage = string.Empty;
             return false;
         }
     }

@@ -264,7 +264,7 @@ public class EclipseClassicService
                 sleepTime = 1000;
             }
 
-            await Task.Delay(sleepTime, token).ContinueWith(_ => { }, token);
+            await Task.Delay(sleepTime, token).ContinueWith(_ => { });
         }
     }
 

@@ -329,7 +329,7 @@ public class EclipseProService
             await Task.Delay(
                 sleepTime, 
                 token)
-                .ContinueWith(_ => { }, token);
+                .ContinueWith(_ => { });
         }
     }
 

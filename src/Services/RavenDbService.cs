@@ -156,8 +156,8 @@ public class RavenDbService
             
             var updateSuccess = await InstallWithChocolateyAsync(targetVersion, false);
 
-            // Restart the service if it was running before
-            if (updateSuccess && wasRunning)
+            // Restart the service if it was running before, also after a failed update
+            if (wasRunning)
             {
                 Logger.Debug("Restarting RavenDB service after update");
                 StartService();
@@ -183,7 +183,7 @@ public class RavenDbService
                 }
 
                 // When a restart fails, the status error is shown, but updateSuccess is still
-                // returned, because the upgrade itself completed.
+                // returned, because it tells of the upgrade alone.
                 if (DateTime.Now >= timeout)
                 {
                     Logger.Error(new TimeoutException("Timeout waiting for RavenDB service to start after 2 minutes"));
@@ -244,7 +244,7 @@ public class RavenDbService
                 Logger.Debug($"Port check call returned http success, but unexpected response json. Treating as failure. Data was {jsonDoc}");
             }
         }
-        catch (HttpRequestException ex)
+        catch (Exception ex) when (ex is HttpRequestException or System.Text.Json.JsonException)
         {
             Logger.Error(ex, "Unable to connect to RavenDb for port check");
         }
@@ -354,7 +354,7 @@ public class RavenDbService
             using var client = new HttpClient();
             return await client.GetFromJsonAsync<RavenVersionDto>(url);
         }
-        catch (HttpRequestException)
+        catch (Exception ex) when (ex is HttpRequestException or System.Text.Json.JsonException)
         {
             return null;
         }
@@ -430,6 +430,8 @@ public class RavenDbService
             await FileSystem.RunAndMonitorPowershell(configureScript, ScriptInformationCallback, ScriptErrorCallback, null, null);
         }
 
+        // An error from either script has already ended the install phase.
+        var scriptsSucceeded = _isMidInstall;
         ScriptOnCompleteCallback();
 
         // Modify the runtime configuration to disable GC Server mode
@@ -480,9 +482,8 @@ public class RavenDbService
             }
         }
 
-        // Success is always returned, even if a script reported errors. Failures show up only
-        // through the callbacks.
-        return true;
+        // A script that reported errors fails the install; its messages came through the callbacks.
+        return scriptsSucceeded;
     }
 
     private enum ApiResponse
@@ -630,12 +631,12 @@ public class RavenDbService
     {
         var checkFrequency = TimeSpan.FromSeconds(60);
 
-        while (true)
+        while (!token.IsCancellationRequested)
         {
             await SetInstalledStatus();
-            // The empty continuation swallows the cancellation of Task.Delay. Because the
-            // continuation gets the same token, cancelling it still ends this await.
-            await Task.Delay(checkFrequency, token).ContinueWith(_ => { }, token);
+            // The empty continuation swallows the cancellation of Task.Delay, so the loop ends by
+            // checking the token rather than by throwing.
+            await Task.Delay(checkFrequency, token).ContinueWith(_ => { });
         }
     }
     
@@ -650,7 +651,7 @@ public class RavenDbService
     {
         // The first status check runs once before the monitor loop begins, so the UI gets
         // installed, version and running state without waiting a full interval.
-        return SetInstalledStatus().ContinueWith(_ => MonitorForProcessesRunningAsync(tokenSourceToken), tokenSourceToken);
+        return SetInstalledStatus().ContinueWith(_ => MonitorForProcessesRunningAsync(tokenSourceToken), tokenSourceToken).Unwrap();
     }
     
     private void SendStatusMessage(string message)

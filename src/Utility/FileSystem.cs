@@ -56,8 +56,10 @@ public static class FileSystem
             }
             else
             {
-                // Existing files are overwritten, which lets an upgrade lay new files over an old
-                // install.
+                // An archive need not hold an entry for each folder, so the file's folder is made
+                // first. Existing files are overwritten, which lets an upgrade lay new files over
+                // an old install.
+                Directory.CreateDirectory(Path.GetDirectoryName(fullDestinationPath)!);
                 entry.ExtractToFile(destinationPath, true);
             }
         }
@@ -120,7 +122,14 @@ public static class FileSystem
             foreach (var processToKill in processes)
             {
                 Logger.Trace($"Attempting to KILL {processName} with PID {processToKill.Id} at {DateTime.Now:HH:mm:ss.fff}");
-                processToKill.Kill();
+                try
+                {
+                    processToKill.Kill();
+                }
+                catch (InvalidOperationException)
+                {
+                    // It exited on its own since it was listed.
+                }
             }
         }
     }
@@ -249,7 +258,7 @@ public static class FileSystem
     /// </summary>
     public static bool RunCommandAndMonitorForOutput(string command, string arguments, string expectedOutput, bool useRegex = false)
     {
-        var process = new Process
+        using var process = new Process
         {
             StartInfo = new ProcessStartInfo
             {
@@ -263,10 +272,11 @@ public static class FileSystem
         };
 
         process.Start();
-        // Stdout is drained fully before stderr; a command that fills the stderr pipe first can
-        // stall here.
+        // Stderr is drained while stdout is read, so a command that fills the stderr pipe first
+        // does not stall here.
+        var errorRead = process.StandardError.ReadToEndAsync();
         var output = process.StandardOutput.ReadToEnd();
-        var error = process.StandardError.ReadToEnd();
+        var error = errorRead.Result;
 
         // Chocolatey list output is logged only when it is empty or mentions "error"; all other
         // command output is logged when not empty.
@@ -303,7 +313,7 @@ public static class FileSystem
     public static async Task RunCommand(string command, string arguments, Func<string, Task>? outputHandler, Func<string, Task>? errorHandler, Action? onCompleteHandler = null)
     {
         Logger.Debug($"Running command: {command} {arguments}");
-        var process = new Process
+        using var process = new Process
         {
             StartInfo = new ProcessStartInfo
             {

@@ -49,14 +49,14 @@ public class MainWindowCommandsTests : IDisposable
     }
 
     [Fact]
-    public async Task UpdateAll_InstallsMissingClassicAndSupervisor_PastAFailedProCheck()
+    public async Task UpdateAll_InstallsMissingClassicAndSupervisor_AndNoMissingPro()
     {
         var (commands, state) = await CommandsAsync(_ => { });
 
         await commands.UpdateAllAsync();
 
         Assert.Equal(["Classic", "Supervisor"], _installs);
-        Assert.Equal("Unable to get Classic serial number (from cont.dat).", state.ErrorMessage);
+        Assert.Equal(string.Empty, state.ErrorMessage);
     }
 
     [Fact]

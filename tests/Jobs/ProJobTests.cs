@@ -1,4 +1,6 @@
+using System.Net;
 using System.ServiceProcess;
+using System.Text;
 using DRADEREX.Eclipse.Toolbox.Commands;
 using DRADEREX.Eclipse.Toolbox.Models;
 using DRADEREX.Eclipse.Toolbox.Services;
@@ -10,7 +12,8 @@ namespace DRADEREX.Eclipse.Toolbox.Tests.Jobs;
 /// <summary>
 /// Jobs 6 to 11 and 13: the Pro panel's install, agent update, services, menu and diagnostics, and
 /// the Chocolatey branch query; then the branches the installs rest on: workloads the Supervisor
-/// manages, a RavenDB older than 6 and a failing install script.
+/// manages, a RavenDB older than 6, failing install scripts, a version the portal did not send and
+/// another service on RavenDB's port.
 /// </summary>
 public class ProJobTests : IDisposable
 {
@@ -189,6 +192,58 @@ public class ProJobTests : IDisposable
         Assert.Equal(ProgressMessageType.Error, State(toolbox).StatusMessageType);
         Assert.StartsWith("RavenDB 6 or higher is required to be installed. You have 5.4.0.", State(toolbox).StatusMessage);
         Assert.Equal("4.1.0", toolbox.Text("eclipseProComponent", "lblCurrentVersion"));
+        Assert.Equal(ServiceControllerStatus.Running, ServiceStatus(EclipseProService.ProServerServiceName));
+        Assert.Equal(ServiceControllerStatus.Running, ServiceStatus(EclipseProService.ProAgentServiceName));
+    }
+
+    [Fact]
+    public void AFailingRavenDbUpgrade_StopsTheInstall_AndRestartsRavenDb()
+    {
+        StandIns.WritePortalData(_machine.PortalData, data => data["RavenDb"]!["Version"] = "6.0.200");
+        using var toolbox = new RunningToolbox();
+
+        toolbox.Run(() => Commands(toolbox).InstallAllowedVersionAsync());
+
+        toolbox.WaitFor(() => State(toolbox).StatusMessage.Contains("Chocolatey could not install RavenDB 6.0.200"), "the script's error");
+        Assert.Equal(new Version(4, 1, 0, 0), State(toolbox).ProServerInstalledVersion);
+        Assert.Equal(ServiceControllerStatus.Running, ServiceStatus("RavenDB"));
+    }
+
+    [Fact]
+    public void WithoutRavenDbsVersionFromThePortal_TheInstallStopsNoService()
+    {
+        StandIns.WritePortalData(_machine.PortalData, data => data.AsObject().Remove("RavenDb"));
+        using var toolbox = new RunningToolbox();
+
+        toolbox.Run(() => Commands(toolbox).InstallAllowedVersionAsync());
+
+        Assert.Equal("Cannot determine target version for Eclipse Pro install", State(toolbox).StatusMessage);
+        Assert.Equal(ServiceControllerStatus.Running, ServiceStatus(EclipseProService.ProServerServiceName));
+    }
+
+    [Fact]
+    public void AnotherServiceOnRavenDbsPort_FailsThePortCheck()
+    {
+        File.WriteAllLines(Workloads, ["RavenDb"]);
+        using var toolbox = new RunningToolbox();
+        using (var raven = new ServiceController("RavenDB"))
+        {
+            raven.Stop();
+        }
+        using var other = new HttpListener();
+        other.Prefixes.Add("http://localhost:58085/");
+        other.Start();
+        _ = Task.Run(() =>
+        {
+            while (true)
+            {
+                other.GetContext().Response.Close(Encoding.UTF8.GetBytes("<html>Another service</html>"), false);
+            }
+        });
+
+        toolbox.Run(() => Commands(toolbox).InstallAllowedVersionAsync());
+
+        Assert.Equal("RavenDb is not running on port 58085", State(toolbox).StatusMessage);
     }
 
     [Fact]

@@ -22,12 +22,19 @@ public class UpdateJobTests : IDisposable
         {
             File.WriteAllText(file, "data");
         }
+        // A package need not hold an entry for each of its folders.
+        using (var package = ZipFile.Open("packages/eclipse-classic-8.5.0.0.zip", ZipArchiveMode.Update))
+        {
+            using var help = new StreamWriter(package.CreateEntry("help/notes.txt").Open());
+            help.Write("Eclipse Classic help");
+        }
         using var toolbox = new RunningToolbox();
 
         toolbox.Click("btnUpdateAll", null);
 
         toolbox.WaitForText("supervisorComponent", "lblRunning", "Running", 180);
         Assert.Equal("8.5.0", toolbox.Text("eclipseClassicComponent", "lblCurrentVersion"));
+        Assert.Equal("Eclipse Classic help", File.ReadAllText(@"C:\eclipse\/help/notes.txt"));
         toolbox.WaitForText("eclipseClassicComponent", "lblRunning", "Running");
         Assert.Contains("No upgrade entitlement is on record for this server.", toolbox.OnUi(() => toolbox.Control<Label>("lblErrors").Text));
         Assert.Equal("2.0.0", toolbox.Text("supervisorComponent", "lblCurrentVersion"));

@@ -51,6 +51,15 @@ public class FileSystemTests : IDisposable
         Assert.False(File.Exists(Path.Combine(_folder, "outside.txt")));
     }
 
+    [Fact]
+    public void RunCommandAndMonitorForOutput_ReadsPastAFullErrorStream()
+    {
+        var run = Task.Run(() => FileSystem.RunCommandAndMonitorForOutput("sh", "-c \"yes error | head -c 200000 >&2; echo done\"", "done"));
+
+        Assert.True(run.Wait(TimeSpan.FromSeconds(30)), "the command to end");
+        Assert.True(run.Result);
+    }
+
     public void Dispose()
     {
         Directory.Delete(_folder, true);
