@@ -54,9 +54,8 @@ namespace DRADEREX.Eclipse.Toolbox
             EclipseClassicService eclipseClassicService)
         {
             _state = new EclipseProState();
-            // The cast holds because _state was created as EclipseProState on the line above; the
-            // commands share that same instance with the view model.
-            _commands = new EclipseProCommands(eclipseProService, ravenDbService, eclipseClassicService, versionService, (EclipseProState)_state);
+            // The commands share this state instance with the view model.
+            _commands = new EclipseProCommands(eclipseProService, ravenDbService, eclipseClassicService, versionService, _state);
             _viewModel = new EclipseProViewModel(_state, _commands);
 
             // Wire up ViewModel events to component events

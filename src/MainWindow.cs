@@ -56,7 +56,7 @@ namespace DRADEREX.Eclipse.Toolbox
                 ravenDbService,
                 supervisorService,
                 versionService,
-                (MainWindowState)_state,
+                _state,
                 MoveComponentHandler,  // Pass as action not navigation
                 () => eclipseClassicComponent.InstallLatest(),
                 () => eclipseProComponent.InstallAllowedVersion(),

@@ -73,8 +73,7 @@ internal static class Program
         return;
       }
 
-      var app = new App();
-      app.Run();
+      new App().Run();
     }
     catch (Exception ex)
     {

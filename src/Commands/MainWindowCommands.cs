@@ -301,12 +301,12 @@ public class MainWindowCommands : IMainWindowCommands
     /// </summary>
     public void MoveComponentToInstalled(string componentName)
     {
-        _moveComponentCallback?.Invoke(("installed:" + componentName));
+        _moveComponentCallback?.Invoke("installed:" + componentName);
     }
 
     public void MoveComponentToAvailable(string componentName)
     {
-        _moveComponentCallback?.Invoke(("available:" + componentName));
+        _moveComponentCallback?.Invoke("available:" + componentName);
     }
 }
 

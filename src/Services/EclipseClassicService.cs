@@ -152,9 +152,7 @@ public class EclipseClassicService
         OnProgressUpdate(0);
         ShutdownClassic();
 
-        var currentVersion = InstalledVersion;
-
-        var outputFileName = @$"{_backupPath}{currentVersion}.zip";
+        var outputFileName = @$"{_backupPath}{InstalledVersion}.zip";
 
         Logger.Info($"Backing up to {outputFileName}");
         FileSystem.ZipDirectory(_installLocation, outputFileName, ShouldIgnoreFileOrFolder);
@@ -173,10 +171,9 @@ public class EclipseClassicService
     /// </summary>
     public void ShutdownClassic()
     {
-        var xlcommName = _xlcommName;
         var xlshdown = "xlshdown";
 
-        var shouldShutdown = FileSystem.IsProcessRunning(_xllinkName) || FileSystem.IsProcessRunning(xlcommName);
+        var shouldShutdown = FileSystem.IsProcessRunning(_xllinkName) || FileSystem.IsProcessRunning(_xlcommName);
 
         if (shouldShutdown)
         {
@@ -185,7 +182,7 @@ public class EclipseClassicService
             FileSystem.LaunchProcess(_installLocation, $"{xlshdown}.exe", false);
             OnProgressMessageUpdated("Waiting for running processes to exit");
             FileSystem.WaitForProcessToExit(_xllinkName);
-            FileSystem.WaitForProcessToExit(xlcommName);
+            FileSystem.WaitForProcessToExit(_xlcommName);
             FileSystem.WaitForProcessToExit(xlshdown);
         }
     }
@@ -274,9 +271,7 @@ public class EclipseClassicService
         Logger.Debug($"Getting Eclipse serial number from {contDatFile}");
         if (File.Exists(contDatFile))
         {
-            var result = File.ReadAllText(contDatFile).TryParse();
-
-            return (result.Item1, result.Item2);
+            return File.ReadAllText(contDatFile).TryParse();
         }
 
         return (false, null);

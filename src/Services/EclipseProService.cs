@@ -600,8 +600,7 @@ public class EclipseProService
         // folder. A missing file throws from File.OpenRead rather than returning null.
         string serverConfigPath = Path.Combine(ServerLogLocation, "ServerConfig.json");
         using var stream = File.OpenRead(serverConfigPath);
-        ServerConfig serverConfig = await JsonSerializer.DeserializeAsync<ServerConfig>(stream);
-        return serverConfig;
+        return await JsonSerializer.DeserializeAsync<ServerConfig>(stream);
     }
 
     public event Action<Version> OnBranchVersionDetected;

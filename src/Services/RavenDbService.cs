@@ -236,7 +236,7 @@ public class RavenDbService
             {
                 var responseContent = await response.Content.ReadAsStringAsync();
                 var jsonDoc = System.Text.Json.JsonDocument.Parse(responseContent);
-                if (jsonDoc.RootElement.TryGetProperty("ProductVersion", out var productVersion))
+                if (jsonDoc.RootElement.TryGetProperty("ProductVersion", out _))
                 {
                     return true;
                 }

@@ -440,6 +440,6 @@ public static class FileSystem
         var processes = Process.GetProcesses().Where(p => NameContains(p, name)).ToArray();
 
         Logger.Debug($"Found {processes.Length} running processes with the name {name} at {DateTime.Now:HH:mm:ss.fff}");
-        return [.. processes];
+        return processes;
     }
 }

@@ -59,11 +59,9 @@ public class Logger : Microsoft.Extensions.Logging.ILogger, IToolboxLogger
 
     public void Trace(string message)
     {
-        var loggerLevel = log4net.Core.Level.Trace;
-
         // ILog has no Trace method, so the level is logged through the underlying logger. Passing
         // this type keeps caller info pointing past this wrapper.
-        _log.Logger.Log(typeof(Logger), loggerLevel, message, null);
+        _log.Logger.Log(typeof(Logger), log4net.Core.Level.Trace, message, null);
     }
 
     public void Debug(string message)
