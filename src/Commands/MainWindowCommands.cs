@@ -219,7 +219,7 @@ public class MainWindowCommands : IMainWindowCommands
 
             // The Classic serial number is needed even on the upgrade path, where it is never
             // used, so an upgrade also fails without it.
-            var (foundClassicSerialNumber, eclipseClassicSerialNumber) = _classicService.GetEclipseSerialNumber();
+            var (foundClassicSerialNumber, contDat) = _classicService.GetEclipseSerialNumber();
             if (foundClassicSerialNumber == false)
             {
                 _state.ErrorMessage = "Unable to get Classic serial number (from cont.dat).";
@@ -230,7 +230,7 @@ public class MainWindowCommands : IMainWindowCommands
             if (initialInstall)
             {
                 // Get the installation info from the serial number
-                var (installAllowedSuccess, installAllowedResult) = await _versionService.CheckProInstallAllowedForClassicSerialNumber(eclipseClassicSerialNumber.SerialNumber);
+                var (installAllowedSuccess, installAllowedResult) = await _versionService.CheckProInstallAllowedForClassicSerialNumber(contDat.SerialNumber);
                 if (installAllowedSuccess == false)
                 {
                     _state.ErrorMessage = "Unable to reach DRADEREX Portal for installation information.";

@@ -341,10 +341,10 @@ public class EclipseProService
     {
         try
         {
-            string evaluation = "http://localhost:8080/api/systemInfo/";
+            string url = "http://localhost:8080/api/systemInfo/";
             using var client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
 
-            using var response = await client.GetAsync(evaluation);
+            using var response = await client.GetAsync(url);
 
             // Do not throw exception - endpoint unavailability is expected when not running
             if (!response.IsSuccessStatusCode)
@@ -411,10 +411,10 @@ public class EclipseProService
     {
         try
         {
-            string evaluation = "http://localhost:8081/api/system/version";
+            string url = "http://localhost:8081/api/system/version";
             using var client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
 
-            using var response = await client.GetAsync(evaluation);
+            using var response = await client.GetAsync(url);
 
             // Unlike the server check, a failed agent response does not fall back to reading the
             // agent file version.
@@ -475,7 +475,7 @@ public class EclipseProService
         }
     }
 
-    #region Packaging
+    #region Status messages
 
     /// <summary>
     /// Sends a message to the UI with the <see cref="ProgressMessageType.Info"/> message type.
@@ -510,7 +510,7 @@ public class EclipseProService
     }
     #endregion
 
-    #region Magic Values
+    #region Script callbacks
 
     /// <summary>
     /// Callback function to handle error messages during script execution.

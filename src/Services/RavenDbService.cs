@@ -200,11 +200,11 @@ public class RavenDbService
 
     private async Task<bool> InstallChocolatey()
     {
-        var locationScript = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "resources", "install-choco.ps1");
+        var scriptLocation = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "resources", "install-choco.ps1");
         _messagesReceived = 0;
         // The script result is not used. Success is judged only by whether the choco command
         // answers afterwards.
-        await FileSystem.RunAndMonitorPowershell(locationScript, ScriptInformationCallback, ScriptErrorCallback, null, null);
+        await FileSystem.RunAndMonitorPowershell(scriptLocation, ScriptInformationCallback, ScriptErrorCallback, null, null);
         Logger.Debug("Chocolatey installation completed. Checking success...");
         var successCheck = CheckChocoInstalled();
         Logger.Debug("Chocolatey installation was " + (successCheck ? "" : "not ") + "successful.");
@@ -341,7 +341,7 @@ public class RavenDbService
 
         if (IsInstalled)
         {
-            await SetAndGetVersionAndRunningStatus();
+            await SetVersionAndRunningStatus();
         }
     }
 
@@ -362,7 +362,7 @@ public class RavenDbService
     
     private record RavenVersionDto(string FullVersion);
 
-    private async Task SetAndGetVersionAndRunningStatus()
+    private async Task SetVersionAndRunningStatus()
     {
         // Attempt to set the version based on the status api
         var status = await TryGetRavenVersion();
@@ -417,8 +417,8 @@ public class RavenDbService
         _messagesReceived = 0;
 
         // Run the install/upgrade script
-        var locationScript = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "resources", "install-ravendb.ps1");
-        await FileSystem.RunAndMonitorPowershell(locationScript, ScriptInformationCallback, ScriptErrorCallback, version, null);
+        var scriptLocation = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "resources", "install-ravendb.ps1");
+        await FileSystem.RunAndMonitorPowershell(scriptLocation, ScriptInformationCallback, ScriptErrorCallback, version, null);
         
         // Run the configure script if this is a new installation
         if (isFirstInstall)
@@ -647,11 +647,11 @@ public class RavenDbService
         _license = ravenLicense ?? throw new ArgumentNullException(nameof(ravenLicense));
     }
 
-    public Task Start(CancellationToken tokenSourceToken)
+    public Task Start(CancellationToken token)
     {
         // The first status check runs once before the monitor loop begins, so the UI gets
         // installed, version and running state without waiting a full interval.
-        return SetInstalledStatus().ContinueWith(_ => MonitorForProcessesRunningAsync(tokenSourceToken), tokenSourceToken).Unwrap();
+        return SetInstalledStatus().ContinueWith(_ => MonitorForProcessesRunningAsync(token), token).Unwrap();
     }
     
     private void SendStatusMessage(string message)

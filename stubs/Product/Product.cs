@@ -112,7 +112,7 @@ static class Product
         catch (Exception e) { Log("reply failed: " + e.Message); }
     }
 
-    static string Path0(HttpListenerRequest req) { return req.Url.AbsolutePath.TrimEnd('/').ToLowerInvariant(); }
+    static string RequestPath(HttpListenerRequest req) { return req.Url.AbsolutePath.TrimEnd('/').ToLowerInvariant(); }
 
     static string Quote(string s)
     {
@@ -149,7 +149,7 @@ static class Product
 
     static Reply Raven(HttpListenerRequest req, string body)
     {
-        var path = Path0(req);
+        var path = RequestPath(req);
         var method = req.HttpMethod.ToUpperInvariant();
         if (path == "" && method == "GET")
             return new Reply(200, "<!DOCTYPE html><title>RavenDB Studio</title>", "text/html; charset=utf-8");
@@ -208,7 +208,7 @@ static class Product
 
     static Reply Server(HttpListenerRequest req, string body)
     {
-        var path = Path0(req);
+        var path = RequestPath(req);
         if (path == "/api/systeminfo") return Json(200, "{\"version\":" + Quote(FileVersion) + "}");
         if (path == "/health") return Text(200, "Healthy");
         return null;
@@ -224,7 +224,7 @@ static class Product
 
     static Reply Agent(HttpListenerRequest req, string body)
     {
-        var path = Path0(req);
+        var path = RequestPath(req);
         if (path == "/api/system/version") return Text(200, FileVersion);
         if (path == "/health") return Text(200, "Healthy");
         return null;
