@@ -349,8 +349,7 @@ public class RavenDbService
     {
         try
         {
-            // This uses the same fixed port as the Port property.
-            var url = $"http://localhost:{58085}/build/version";
+            var url = $"http://localhost:{Port}/build/version";
             using var client = new HttpClient();
             return await client.GetFromJsonAsync<RavenVersionDto>(url);
         }
