@@ -25,11 +25,7 @@ public interface IEclipseProState : INotifyPropertyChanged
     bool IsAgentSupervisorManaged { get; set; }
     bool IsRavenDbSupervisorManaged { get; set; }
 
-    /// <summary>
-    /// The only member declared with an explicit public modifier. It has the same accessibility as
-    /// the others.
-    /// </summary>
-    public bool IsClassicInstalled { get; set; }
+    bool IsClassicInstalled { get; set; }
 
     /// <summary>
     /// Generic installed and available members beside the per-component ones. Which component they
