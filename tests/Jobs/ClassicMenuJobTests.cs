@@ -4,7 +4,7 @@ using DRADEREX.Eclipse.Toolbox.Tests.Support;
 namespace DRADEREX.Eclipse.Toolbox.Tests.Jobs;
 
 /// <summary>
-/// Job 4: the Classic panel's menu (Open Application, Open Install Folder, View Logs) and its
+/// The Classic panel's menu (Open Application, Open Install Folder, View Logs) and its
 /// Release Notes link.
 /// </summary>
 public class ClassicMenuJobTests : IDisposable

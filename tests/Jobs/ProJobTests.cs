@@ -10,10 +10,10 @@ using static DRADEREX.Eclipse.Toolbox.Utility.Enums;
 namespace DRADEREX.Eclipse.Toolbox.Tests.Jobs;
 
 /// <summary>
-/// Jobs 6 to 11 and 13: the Pro panel's install, agent update, services, menu and diagnostics, and
-/// the Chocolatey branch query; then the branches the installs rest on: workloads the Supervisor
-/// manages, a RavenDB older than 6, failing install scripts, a version the portal did not send and
-/// another service on RavenDB's port.
+/// The Pro panel's install, agent update, services, menu and diagnostics, and the Chocolatey branch
+/// query; then the branches the installs rest on: workloads the Supervisor manages, a RavenDB older
+/// than 6, failing install scripts, a version the portal did not send and another service on
+/// RavenDB's port.
 /// </summary>
 public class ProJobTests : IDisposable
 {

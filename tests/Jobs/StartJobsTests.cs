@@ -4,8 +4,8 @@ using DRADEREX.Eclipse.Toolbox.Tests.Support;
 namespace DRADEREX.Eclipse.Toolbox.Tests.Jobs;
 
 /// <summary>
-/// Jobs 1, 2 and 5, and the Supervisor panel, on the stand-in machine: Classic, Pro and RavenDB
-/// installed at older versions than the portal offers, the Supervisor not installed.
+/// The start and the Classic, Pro and Supervisor panels, on the stand-in machine: Classic, Pro and
+/// RavenDB installed at older versions than the portal offers, the Supervisor not installed.
 /// </summary>
 public class StartJobsTests : IDisposable
 {

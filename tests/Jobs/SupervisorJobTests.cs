@@ -5,7 +5,7 @@ using DRADEREX.Eclipse.Toolbox.Tests.Support;
 namespace DRADEREX.Eclipse.Toolbox.Tests.Jobs;
 
 /// <summary>
-/// Job 12: the Supervisor panel.
+/// The Supervisor panel.
 /// </summary>
 public class SupervisorJobTests : IDisposable
 {

@@ -4,7 +4,7 @@ using DRADEREX.Eclipse.Toolbox.Tests.Support;
 namespace DRADEREX.Eclipse.Toolbox.Tests.Jobs;
 
 /// <summary>
-/// Job 3, the Update button: Classic downloaded, backed up, extracted and relaunched, the Pro
+/// The Update button: Classic downloaded, backed up, extracted and relaunched, the Pro
 /// upgrade check refused by the portal, then the Supervisor installed.
 /// </summary>
 public class UpdateJobTests : IDisposable
